@@ -1,0 +1,90 @@
+using Newtonsoft.Json.Linq;
+using BrivaVo.Common;
+using BrivaVo.Library;
+using BrivaVo.Library.Utility;
+
+namespace BrivaVo.BD
+{
+    /// <summary>
+    /// Operation names for this model; a suffix names the argument variant (START/END/CANCEL,
+    /// SUCTION/CIRCULATION, WPR/WGL).
+    /// </summary>
+    public enum OperationBDEnum
+    {
+        /// <summary>
+        /// GET reads a value, REQ issues a request or sequence, SET writes a setting.
+        /// </summary>
+        GET_REMAININGTIME_FOR_PERIODIC_CL_COMMAND,
+        GET_FLUSHING_POSITION_ADJUST_COMMAND,
+        GET_INKMODE_IN_TUBE_COMMAND,
+        /// <summary>
+        /// Two members share this line; the values follow declaration order, so adding or
+        /// reordering members shifts every later value.
+        /// </summary>
+        GET_SLEEP_ENABLE_COMMAND, GET_REFLECTION_INTENSITY_COMMAND,
+        GET_NOZZLE_CHECK_PRINT_DIRECTION_COMMAND,
+        GET_HEAD_RANK_COMMAND,
+        GET_INITIAL_ADJUSTED_COMMAND,
+        GET_DEODORIZER_MODE_COMMAND,
+        GET_DEODORIZER_DUTY_COMMAND_PHASE,
+        GET_DEODORIZER_SUSPEND_ENABLE_COMMAND,
+        GET_DEODORIZER_SUSPEND_TIME_COMMAND,
+        GET_USE_CLEANING_UNIT_COMMAND,
+        GET_PUMP_TURN_COUNT_COMMAND_SUCTION,
+        GET_PUMP_TURN_COUNT_COMMAND_CIRCULATION,
+        GET_FELT_WIPING_COUNT_COMMAND,
+        GET_REPLACE_FELT_COUNT_COMMAND,
+        GET_CLEANING_COUNT_FROM_MANUAL_CLEANING_COMMAND,
+        GET_UV_LAMP_MANUAL_CLEANING_COUNT_COMMAND,
+        GET_UV_LAMP_TURN_ON_COUNT_COMMAND_ID,
+        /// <summary>
+        /// Operations marked as unsupported in BDUICommand still have entries here.
+        /// </summary>
+        REQ_CLEAR_INK_SHAKE_COMMAND,
+        REQ_ADJUST_MOVE_CURSOR_COMMAND,
+        REQ_CLEANING_UNIT_POS_ADJUST_COMMAND_START,
+        REQ_CLEANING_UNIT_POS_ADJUST_COMMAND_END,
+        REQ_CLEANING_UNIT_POS_ADJUST_COMMAND_CANCEL,
+        REQ_MARKER_POS_ADJUST_COMMAND_START,
+        REQ_MARKER_POS_ADJUST_COMMAND_END,
+        REQ_MARKER_POS_ADJUST_COMMAND_CANCEL,
+        REQ_TEST_PATTERN_COMMAND_AR_MARKER,
+        REQ_CAMERA_LOCATION,
+        REQ_PUMP_TURN_COUNT_COMMAND_SUCTION,
+        REQ_PUMP_TURN_COUNT_COMMAND_CIRCULATION,
+        REQ_FELT_WIPING_COUNT_COMMAND,
+        REQ_REPLACE_FELT_COUNT_COMMAND,
+        REQ_CLEANING_COUNT_FROM_MANUAL_CLEANING_COMMAND,
+        REQ_UV_LAMP_MANUAL_CLEANING_COUNT_COMMAND,
+        REQ_UV_LAMP_TURN_ON_COUNT_COMMAND_ID,
+
+        SET_SLEEP_ENABLE_COMMAND,
+        SET_REFLECTION_INTENSITY_COMMAND,
+        SET_NOZZLE_CHECK_PRINT_DIRECTION_COMMAND,
+        SET_HEAD_RANK_COMMAND,
+        SET_INITIAL_ADJUSTED_COMMAND,
+        SET_DEODORIZER_MODE_COMMAND,
+        SET_DEODORIZER_DUTY_COMMAND_PHASE,
+        SET_DEODORIZER_SUSPEND_ENABLE_COMMAND,
+        SET_DEODORIZER_SUSPEND_TIME_COMMAND,
+        SET_USE_CLEANING_UNIT_COMMAND,
+        /// <summary>
+        /// The preset read sits in the SET group; members are not grouped by prefix, so search by
+        /// name rather than position.
+        /// </summary>
+        GET_PRESET_SETTING_REFLECTION_INTENSITY_ID,
+        /// <summary>
+        /// Maintenance operations map one to one onto MaintenanceSequenceArgument values.
+        /// </summary>
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_FILL_INK_EUV5_WPR,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_FILL_INK_EUV5_WGL,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_REPLACE_FELT,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_REPLACE_CAPTOP,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_REPLACE_ROTARY,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_UVLAMP_MANUAL_CLEANING,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_WASH_HEAD_EUV5_WPR,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_WASH_HEAD_EUV5_WGL,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_PUMP_UP_EUV5_WPR,
+        REQ_MAINTENANCE_SEQUENCE_COMMAND_PUMP_UP_EUV5_WGL,
+    }
+}
