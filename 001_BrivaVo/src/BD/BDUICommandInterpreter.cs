@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using BrivaVo.Library;
-using BrivaVo.Library.Logger;
 
 namespace BrivaVo.BD
 {

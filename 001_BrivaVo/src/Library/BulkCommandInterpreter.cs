@@ -1,4 +1,3 @@
-using Common;
 using BrivaVo.Common;
 using Newtonsoft.Json.Linq;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using BrivaVo.Common;
-using static BrivaVo.Common.Log.Logger;
 
 namespace BrivaVo.Library
 {

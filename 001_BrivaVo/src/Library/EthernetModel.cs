@@ -90,6 +90,17 @@ namespace BrivaVo.Library
             CommandInterpreterList.Add(new RemoteCommandInterpreter(true));
             CommandGeneratorList.Add(new RemoteCommandGenerator());
 
+            // Parameter and connection-setting changes reach the diagnosticians the model holds.
+            Parameter.ParameterChanged += change => {
+                d2CDiagnostician?.ParameterChange(change);
+                notificationDiagnostician?.ParameterChange(change);
+            };
+            PropertyChanged += (sender, e) => {
+                if (e.PropertyName == nameof(ConnectionSettings)) {
+                    d2CDiagnostician?.PrinterConnectSettingChanged(ConnectionSettings);
+                }
+            };
+
             // A zero address sets the initial IP_ADDRESS parameter to [0][0][0][0] before any real
             // address is given.
             SetPort(new IPAddress(new byte[4]));

@@ -2,7 +2,6 @@ using Newtonsoft.Json.Linq;
 using BrivaVo.Common;
 using BrivaVo.Common.Utility;
 using System.Text;
-using static BrivaVo.Common.Log.Logger;
 
 
 namespace BrivaVo.Library

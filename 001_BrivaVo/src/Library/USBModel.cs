@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
-using Common;
 using BrivaVo.Common;
 using BrivaVo.Common.Interface;
 using Newtonsoft.Json;

@@ -33,7 +33,7 @@ namespace BrivaVo.BD.D2C
                 new Firmware(machineid, Request, parameter, log),
                 new InkSlotInfo(machineid, Request, parameter, log),
                 new JobLog(machineid, Request, parameter, GetDisplayStatus, log),
-                new MediaInfo(machineid, Request, parameter, log:log),
+                new MediaInfo(machineid, Request, parameter, true, log:log),
                 new BDParamChangeLog(machineid, Request, parameter, log:log),
 
                 new ParamFile(machineid, Request, GetAllParamAndHistoryParam, parameter, GetDisplayStatus, GetConnectStatus, log:log),

@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using BrivaVo.Common.Constant;
-using BrivaVo.Common.Logger;
 using Newtonsoft.Json.Linq;
 using BrivaVo.Library.Notification;
 using BrivaVo.Library.Notification.Functions;

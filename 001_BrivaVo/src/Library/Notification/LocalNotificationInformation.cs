@@ -59,7 +59,7 @@ namespace BrivaVo.Library.Notification
         [JsonProperty("type")]
         public string type = string.Empty;
 
-        public NotifyNotifyIDModel(string _machineid, int? _notifyid, string type, string[] _args)
+        public NotifyNotifyIDModel(string _machineid, int? _notifyid, string type, params string[] _args)
         {
             machineid = _machineid ?? string.Empty;
             id = _notifyid ?? -1;

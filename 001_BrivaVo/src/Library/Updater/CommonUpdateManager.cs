@@ -541,30 +541,30 @@ namespace BrivaVo.Library.Updater
             {
                 case TASK_RESULT.FIRM_SUCCEED:
                 case TASK_RESULT.PANEL_SUCCEED:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.FirmShellScriptSucceed, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_SUCCEED, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
                 case TASK_RESULT.FIRM_NO_NEED_UPDATE:
                 case TASK_RESULT.PANEL_NO_NEED_UPDATE:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.FirmShellScriptNoNeedUpdate, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_NO_NEED_UPDATE, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
                 case TASK_RESULT.FIRM_PRINTER_STATE_ERROR:
                 case TASK_RESULT.PANEL_PRINTER_STATE_ERROR:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.FirmShellScriptReadyForUpdateFailed, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_PRINTER_STATE_ERROR, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
                 case TASK_RESULT.FIRM_FAILED_GET_BINARY:
                 case TASK_RESULT.PANEL_FAILED_GET_BINARY:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.FirmShellScriptReceivedFailed, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_FAILED_GET_FILE, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
                 case TASK_RESULT.FIRM_FAILED_UPDATE:
                 case TASK_RESULT.PANEL_FAILED_UPDATE:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.FirmShellScriptUpdateFailed, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_FAILED_UPDATE, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
                 case TASK_RESULT.FIRM_FAILED_TIMEOUT:
                 case TASK_RESULT.PANEL_FAILED_TIMEOUT:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.FirmShellScriptUpdateTimeoutFailed, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_UPDATE_TIMEOUT, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
                 default:
-                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NotifyNotifyIDModel.NotifyID.UnknownError, "update")) ?? new Newtonsoft.Json.Linq.JObject());
+                    await this.Notify(JsonParser.FromObject<Newtonsoft.Json.Linq.JObject>(new NotifyNotifyIDModel(this.Machineid, (int)NOTIFY_TYPE.UPDATE_UNKNOWN, "update")) ?? new Newtonsoft.Json.Linq.JObject());
                     break;
             }
         }

@@ -332,9 +332,9 @@ namespace BrivaVo.Library.Updater
                 return TASK_RESULT.PANEL_PRINTER_STATE_ERROR;
 
             if (!await ExecuteUpdatePanelAsync(this.apk_data))
-                return TASK_RESULT.PANEL_FAILED_TRANSMISSION;
+                return TASK_RESULT.PANEL_FAILED_UPDATE;
 
-            return TASK_RESULT.PANEL_SUCCESS;
+            return TASK_RESULT.PANEL_SUCCEED;
         }
     }
 }

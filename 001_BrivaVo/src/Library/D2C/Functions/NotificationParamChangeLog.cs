@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BrivaVo.Common;
-using BrivaVo.Common.CloudLink;
 using BrivaVo.Common.Interface;
 using BrivaVo.Common.Utility;
 using BrivaVo.Library.Utility;
