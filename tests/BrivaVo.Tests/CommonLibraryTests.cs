@@ -92,7 +92,7 @@ namespace BrivaVo.Tests
         {
             var parameter = new PrinterParameter();
             var invoked = new TaskCompletionSource<JObject>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var d2c = new BN2D2CDiagnostician(json => { invoked.TrySetResult(json); return Task.FromResult(new JObject { ["result"] = true }); },
+            var d2c = new BN2D2CDiagnostician(json => { if ($"{json["endpoint"]}".StartsWith("printers/jobs/")) invoked.TrySetResult(json); return Task.FromResult(new JObject { ["result"] = true }); },
                 new ClosedAccessor(), (json, callback) => false, () => "BN2-20_1", parameter,
                 () => PrinterDisplayStatusEnum.Standby, () => PrinterConnectStatusEnum.Connected, new Log());
             parameter.ParameterChanged += d2c.ParameterChange;
@@ -101,7 +101,7 @@ namespace BrivaVo.Tests
             {
                 parameter.SetParameter(new JObject { ["key"] = $"{ParameterCommonEnum.JOB_NAME}", ["value"] = "", ["changeDatetime"] = DateTimeOffset.Now });
                 var sent = await invoked.Task.WaitAsync(TimeSpan.FromSeconds(10));
-                Assert.Equal("printers/jobs/BN2-20_1", sent["endpoint"]!.ToString());
+                Assert.Equal(("printers/jobs/BN2-20_1", ""), (sent["endpoint"]!.ToString(), sent["param"]!["jobname"]!.ToString()));
             }
             finally
             {

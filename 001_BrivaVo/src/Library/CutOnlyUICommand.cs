@@ -40,6 +40,30 @@ namespace BrivaVo.Library
         public const ushort CMD_CUTTING_TIME = 0x0500;
         #endregion
 
+        #region Names used by CutOnlyUICommandGenerator
+        /// <summary>Command types.</summary>
+        public const byte CMD_GET = UICommand.CMD_TYPE_GET;
+        public const byte CMD_SET = UICommand.CMD_TYPE_SET;
+        public const byte CMD_REQ = UICommand.CMD_TYPE_REQ;
+        /// <summary>Function code.</summary>
+        public const byte DID_TEST_FUNC_SETTING = FUNC_CUTONLY;
+        /// <summary>Roles.</summary>
+        public const ushort did_AdjustStopPos = CMD_CROP_CUT_ADJUST;
+        public const ushort did_CalibFeedPos = CMD_CUT_FEED_CALIBRATION;
+        public const ushort did_CalibScanPos = CMD_CUT_SCAN_CALIBRATION;
+        public const ushort did_PreFeedSheet = CMD_PREFEED;
+        public const ushort did_PriorityCutData = CMD_PRIORITIZE_CUT_COMMAND;
+        public const ushort did_CuterForce = CMD_CUT_FORCE;
+        public const ushort did_CuterOffset = CMD_CUTTER_OFFSET;
+        public const ushort did_CuterSpeed = CMD_CUT_SPEED;
+        public const ushort did_CuterSpeedUp = CMD_CUT_UP_SPEED;
+        public const ushort did_Overcut = CMD_OVERCUT;
+        public const ushort did_Smoothing = CMD_SMOOTHING;
+        public const ushort did_Overlap = CMD_OVERLAP;
+        public const ushort did_Perforate = CMD_PERFORATE;
+        public const ushort did_CuttingTimePopup = CMD_CUTTING_TIME;
+        #endregion
+
         #region 引数
         /// <summary>プリセットに記録できる設定</summary>
         public static class PresetSettingArgument
@@ -91,5 +115,23 @@ namespace BrivaVo.Library
         #endregion
 
         #endregion
+    }
+
+    /// <summary>Cut preset setting kinds (CutOnlyUICommand.PresetSettingArgument).</summary>
+    public enum OperationCutConfigEnum : ushort
+    {
+        CUT_FORCE_ID = CutOnlyUICommand.PresetSettingArgument.CUT_FORCE,
+        CUT_SPEED_ID = CutOnlyUICommand.PresetSettingArgument.CUT_SPEED,
+        CUT_OFFSET_ID = CutOnlyUICommand.PresetSettingArgument.CUT_OFFSET,
+        CUTUP_SPEED_ID = CutOnlyUICommand.PresetSettingArgument.CUT_UP_SPEED,
+        CUT_QUALITY_ID = CutOnlyUICommand.PresetSettingArgument.CUT_QUALITY,
+    }
+
+    /// <summary>Sheet setup types (CutOnlyUICommand.SetupSheetTypeArgument).</summary>
+    public enum OperationCutSheetEnum : ushort
+    {
+        ROLL = CutOnlyUICommand.SetupSheetTypeArgument.ROLL,
+        EDGE = CutOnlyUICommand.SetupSheetTypeArgument.EDGE,
+        PIECE = CutOnlyUICommand.SetupSheetTypeArgument.PIECE,
     }
 }

@@ -4,6 +4,7 @@ using BrivaVo.Common.Utility;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using static BrivaVo.Library.CutOnlyUICommand;
 
 namespace BrivaVo.Library
 {

@@ -607,7 +607,7 @@ namespace BrivaVo.Library
         /// <returns></returns>
         protected static Task<JObject> InvalidResponse()
         {
-            return new Task<JObject>(() =>
+            return Task.Run(() =>
             {
                 return new JObject
                 {

@@ -1004,6 +1004,7 @@ namespace BrivaVo.Library
                 // An empty protocol means no generator produced a command with data, because
                 // GenerateSocketCommand then returns the default SocketCommand.
                 if (command.protcol == string.Empty) {
+                    GettingDeviceID = false;
                     Task.Run(async () => {
                         await Task.Delay(1);
                         callback?.Invoke(false, new JObject() { ["reason"] = 2 });

@@ -161,4 +161,75 @@ namespace BrivaVo.Library
         }
         #endregion
     }
+
+    /// <summary>
+    /// Command types as FlatTableUICommandInterpreter names them. READBACK is the notify
+    /// (ends with a 4-byte notify ID), UI_NOTIFY the nack bit (ends with a 2-byte reason).
+    /// </summary>
+    public enum IsUIReportEnum : byte
+    {
+        READBACK = UICommand.CMD_TYPE_NOTIFY,
+        UI_NOTIFY = UICommand.CMD_TYPE_NACK,
+        UI_REPORT = UICommand.CMD_TYPE_GET,
+        REQUEST = UICommand.CMD_TYPE_REQ,
+        DIRECT = UICommand.CMD_TYPE_SET,
+        RESPONSE = UICommand.CMD_TYPE_ACK,
+    }
+
+    /// <summary>Function codes used by the flat table commands.</summary>
+    public enum UIFunctionEnum : byte
+    {
+        コモン = CommonUICommand.FUNC_COMMON,
+        テープ = FlatTableUICommand.FUNC_FLATTABLE,
+    }
+
+    /// <summary>
+    /// Roles used by the flat table commands. The "_旧" roles are the change notifies.
+    /// </summary>
+    public enum UIRoleEnum : ushort
+    {
+        高位レベル = CommonUICommand.CMD_PRESET_SETTING,
+        テープ_取得コマンド_印字エリア_旧 = FlatTableUICommand.CMD_CHANGE_WORK_POSITION,
+        テープ_取得コマンド_スキュー撤去調整_旧 = FlatTableUICommand.CMD_CHANGE_ROTARY_MODE,
+        テープ_取得コマンド_印字エリア = FlatTableUICommand.CMD_WORK_POSITION,
+        テープ_取得コマンド_スキュー撤去調整 = FlatTableUICommand.CMD_ROTARY_MODE,
+        テープ_取得コマンド_現在位置 = FlatTableUICommand.CMD_ACTUAL_HEIGHT,
+        テープ_取得コマンド_印字原点 = FlatTableUICommand.CMD_DEFAULT_WORK_POSITION,
+        テープ_取得コマンド_呼出印 = FlatTableUICommand.CMD_MARKER_POSITION,
+        テープ_取得コマンド_２軸印字長さ = FlatTableUICommand.CMD_ACTUAL_ROTARY_WORK_LENGTH,
+        テープ_取得コマンド_最大位置 = FlatTableUICommand.CMD_MAX_TABLE_HEIGHT,
+        テープ_要求コマンド_印字原点再調整_右下点セット開始 = FlatTableUICommand.CMD_CURSOR_WORK_AREA,
+        テープ_要求コマンド_段差移動 = FlatTableUICommand.CMD_UPDOWN_TABLE,
+        テープ_要求コマンド_クリアランス調整 = FlatTableUICommand.CMD_TABLE_AUTO_SETUP,
+        テープ_要求コマンド_印字エリア決定 = FlatTableUICommand.CMD_DECIDE_WORK_AREA,
+        テープ_要求コマンド_移動メニュー = FlatTableUICommand.CMD_TABLE_UPDOWN_MENU,
+        テープ_要求コマンド_スキュー撤去 = FlatTableUICommand.CMD_ROTATE_ROTARY,
+        テープ_要求コマンド_テーブル移動 = FlatTableUICommand.CMD_MOVE_TABLE_TO,
+        テープ_要求コマンド_スキュー撤去テストパターン = FlatTableUICommand.CMD_ROTARY_TEST_PATTERN,
+        テープ_要求コマンド_印字エリアプレビュー = FlatTableUICommand.CMD_PREVIEW_PRINT_AREA,
+        テープ_取得コマンド_印字高さ = FlatTableUICommand.CMD_WORK_HEIGHT,
+        テープ_取得コマンド_下降開始位置 = FlatTableUICommand.CMD_TABLE_AUTO_DOWN_HEIGHT,
+        テープ_取得コマンド_印字時確認 = FlatTableUICommand.CMD_CONFIRM_PER_PRINT,
+        テープ_取得コマンド_完了音 = FlatTableUICommand.CMD_PRINT_END_BEEP,
+        テープ_取得コマンド_クリアランス調整 = FlatTableUICommand.CMD_CLEARANCE,
+        テープ_取得コマンド_テーブル吸着 = FlatTableUICommand.CMD_VACUUM_POWER,
+        テープ_取得コマンド_印刷前処理 = FlatTableUICommand.CMD_ACTION_PRE_PRINTING,
+        テープ_設定コマンド_印字高さ = FlatTableUICommand.CMD_WORK_HEIGHT,
+        テープ_設定コマンド_下降開始位置 = FlatTableUICommand.CMD_TABLE_AUTO_DOWN_HEIGHT,
+        テープ_設定コマンド_印字時確認 = FlatTableUICommand.CMD_CONFIRM_PER_PRINT,
+        テープ_設定コマンド_完了音 = FlatTableUICommand.CMD_PRINT_END_BEEP,
+        テープ_設定コマンド_クリアランス調整 = FlatTableUICommand.CMD_CLEARANCE,
+        テープ_設定コマンド_テーブル吸着 = FlatTableUICommand.CMD_VACUUM_POWER,
+        テープ_設定コマンド_印刷前処理 = FlatTableUICommand.CMD_ACTION_PRE_PRINTING,
+    }
+
+    /// <summary>Flat table preset setting kinds.</summary>
+    public enum UIIDEnum : ushort
+    {
+        データ記憶_テープ_幅処理 = FlatTableUICommand.PresetSettingArgument.WORK_POSITION,
+        データ記憶_テープ_長さ処理 = FlatTableUICommand.PresetSettingArgument.WORK_SIZE,
+        データ記憶_平面_位置処理 = FlatTableUICommand.PresetSettingArgument.TABLE_HEIGHT,
+        データ記憶_自動下降 = FlatTableUICommand.PresetSettingArgument.TABLE_AUTO_DOWN_HEIGHT,
+        スキュー撤去調整 = FlatTableUICommand.PresetSettingArgument.ROTARY_MODE,
+    }
 }

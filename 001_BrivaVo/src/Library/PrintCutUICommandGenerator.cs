@@ -389,9 +389,7 @@ namespace BrivaVo.Library
                         var id = JsonParser.ToObject<ushort?>(argument["id"]);
                         if (id != null)
                         {
-                            // Unlike the other preset reads, this one is built with 0x80 in the
-                            // first field instead of 0x10.
-                            MakePacket(ref cmd.data, 0x80, 0x01, 0x409);
+                            MakePacket(ref cmd.data, 0x10, 0x01, 0x409);
                             AddWordParam(ref cmd.data, id.Value);
                             AddWordParam(ref cmd.data, 0x0200);
                         }

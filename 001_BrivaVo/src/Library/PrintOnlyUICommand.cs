@@ -24,4 +24,17 @@ namespace BrivaVo.Library {
         }
     }
 
+    /// <summary>Print-only setting roles.</summary>
+    public enum CommandPrintOnlyEnum : ushort {
+        OPAQUE_SHEET = PrintOnlyUICommand.CMD_OPAQUE_SHEET,
+        SHEET_POSITION = PrintOnlyUICommand.CMD_SHEET_POSITION,
+        SHEET_WIDTH = PrintOnlyUICommand.CMD_SHEET_WIDTH,
+        SHEET_SIDE_SPACE = PrintOnlyUICommand.CMD_SHEET_SIDE_SPACE,
+    }
+
+    /// <summary>Print-only action roles.</summary>
+    public enum CommandMaintenanceEnum : ushort {
+        CURSOR_SHEETPOS = PrintOnlyUICommand.CMD_CURSOR_SHEETPOS,
+    }
+
 }

@@ -38,6 +38,21 @@ namespace BrivaVo.Library
     }
 
     /// <summary>
+    /// Resin roles used by ResinUICommandInterpreter.
+    /// </summary>
+    public enum CommandResinEnum : ushort
+    {
+        HEATER_STATUS = ResinUICommand.CMD_HEATER_STATUS,
+        HEATER_SET = ResinUICommand.CMD_HEATER_SET,
+        HEAD_TEMPERATURE = ResinUICommand.CMD_HEAD_TEMPERATURE,
+        DRYING_TIME = ResinUICommand.CMD_DRYING_TIME,
+        HEATER_SETTING = ResinUICommand.CMD_HEATER_SETTING,
+        HEATER_POWER = ResinUICommand.CMD_HEATER_POWER,
+        BACK_FEED_AFTER_DRY_ENABLE = ResinUICommand.CMD_BACK_FEED_AFTER_DRY_ENABLE,
+        PREHEATING_SETTING = ResinUICommand.CMD_PREHEATING_SETTING,
+    }
+
+    /// <summary>
     /// 樹脂機能要求コマンド作成クラス
     /// </summary>
     public class ResinUICommandGenerator : UICommandGenerator
@@ -148,9 +163,9 @@ namespace BrivaVo.Library
                             var time = JsonParser.ToObject<uint?>(argument["value"]);
                             if ((null != type) && (null != time))
                             {
-                                // Set commands are also framed with type 0x10 rather than 0x08. If
-                                // either argument is missing, no resin packet is built.
-                                MakePacket(ref value.data, 0x10, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_DRYING_TIME);
+                                // Set commands are framed with type 0x08. If either argument is
+                                // missing, no resin packet is built.
+                                MakePacket(ref value.data, 0x08, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_DRYING_TIME);
                                 AddByteParam(ref value.data, type.Value);
                                 AddDwordParam(ref value.data, time.Value);
                             }
@@ -166,7 +181,7 @@ namespace BrivaVo.Library
                                 // The payload is heater then temperature, two words each (4
                                 // bytes), which matches the interpreter's size == 4 check for
                                 // HEATER_SETTING.
-                                MakePacket(ref value.data, 0x10, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_HEATER_SETTING);
+                                MakePacket(ref value.data, 0x08, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_HEATER_SETTING);
                                 AddWordParam(ref value.data, heater.Value);
                                 AddWordParam(ref value.data, temperature.Value);
                             }
@@ -179,7 +194,7 @@ namespace BrivaVo.Library
                             var enable = JsonParser.ToObject<bool?>(argument["value"]);
                             if (null != enable)
                             {
-                                MakePacket(ref value.data, 0x10, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_HEATER_POWER);
+                                MakePacket(ref value.data, 0x08, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_HEATER_POWER);
                                 // The boolean is a single byte, which matches the size == 1 check
                                 // on the interpreter side.
                                 AddBoolParam(ref value.data, enable.Value);
@@ -192,7 +207,7 @@ namespace BrivaVo.Library
                             var enable = JsonParser.ToObject<bool?>(argument["value"]);
                             if (null != enable)
                             {
-                                MakePacket(ref value.data, 0x10, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_BACK_FEED_AFTER_DRY_ENABLE);
+                                MakePacket(ref value.data, 0x08, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_BACK_FEED_AFTER_DRY_ENABLE);
                                 AddBoolParam(ref value.data, enable.Value);
                             }
                             break;
@@ -205,7 +220,7 @@ namespace BrivaVo.Library
                             if ((null != heater) && (null != preheat))
                             {
                                 // The payload is heater then preheat value, 4 bytes in total.
-                                MakePacket(ref value.data, 0x10, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_PREHEATING_SETTING);
+                                MakePacket(ref value.data, 0x08, ResinUICommand.FUNC_RESIN, ResinUICommand.CMD_PREHEATING_SETTING);
                                 AddWordParam(ref value.data, heater.Value);
                                 AddWordParam(ref value.data, preheat.Value);
                             }

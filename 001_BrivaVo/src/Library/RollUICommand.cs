@@ -46,4 +46,51 @@ namespace BrivaVo.Library {
         }
     }
 
+    /// <summary>Command types used by the roll generator and interpreter.</summary>
+    public enum CommandType : byte {
+        GET = UICommand.CMD_TYPE_GET,
+        PUT = UICommand.CMD_TYPE_SET,
+        REQUEST = UICommand.CMD_TYPE_REQ,
+        RESULT = UICommand.CMD_TYPE_ACK,
+    }
+
+    /// <summary>Result bits of the command type.</summary>
+    public enum ResultStatus : byte {
+        Negative = UICommand.CMD_TYPE_NACK,
+    }
+
+    /// <summary>Function codes used by the roll commands.</summary>
+    public enum FunctionType : byte {
+        COMMON = CommonUICommand.FUNC_COMMON,
+        ROLL = RollUICommand.FUNC_ROLL,
+    }
+
+    /// <summary>Common roles used by the roll commands.</summary>
+    public enum CommonCommunicationRole : ushort {
+        GET_PRESET_SETTING = CommonUICommand.CMD_PRESET_SETTING,
+    }
+
+    /// <summary>Roll preset setting kinds.</summary>
+    public enum DataOrderType : ushort {
+        SHEET_RELEASE = RollUICommand.PresetSettingArgument.SHEET_RELEASE,
+        HEAD_HEIGHT = RollUICommand.PresetSettingArgument.HEAD_HEIGHT,
+        AUTO_MIDDLE_PINCH = RollUICommand.PresetSettingArgument.AUTO_MIDDLE_PINCH,
+    }
+
+    /// <summary>Roll roles; GET, REQ and SET of one setting share its code.</summary>
+    public enum CommunicationRole : ushort {
+        GET_HEAD_HEIGHT = RollUICommand.CMD_HEAD_HEIGHT,
+        GET_HEAD_HEIGHT_SETTING = RollUICommand.CMD_HEAD_HEIGHT_SETTING,
+        REQ_SHEET_CUT = RollUICommand.CMD_SHEET_CUT,
+        REQ_SELECT_HEAD_HEIGHT = RollUICommand.CMD_SELECT_HEAD_HEIGHT,
+        GET_SHEET_RELEASE = RollUICommand.CMD_SHEET_RELEASE,
+        SET_SHEET_RELEASE = RollUICommand.CMD_SHEET_RELEASE,
+        GET_SHEET_LENGTH = RollUICommand.CMD_SHEET_LENGTH,
+        SET_SHEET_LENGTH = RollUICommand.CMD_SHEET_LENGTH,
+        GET_PERFORATION_SHEET_CUT = RollUICommand.CMD_PERFORATION_SHEET_CUT,
+        SET_PERFORATION_SHEET_CUT = RollUICommand.CMD_PERFORATION_SHEET_CUT,
+        GET_SHEET_CUT_COUNT = RollUICommand.CMD_SHEET_CUT_COUNT,
+        REQ_SHEET_CUT_COUNT = RollUICommand.CMD_SHEET_CUT_COUNT,
+    }
+
 }

@@ -78,6 +78,26 @@ namespace BrivaVo.Library
         protected abstract List<string> GetAllUIParamList();
         protected abstract List<string> GetAllUIHistoryParamList();
 
+        /// <summary>
+        /// The GET operations of the common set and of the given family enums that this model's
+        /// generators can build as they are named. history picks the common counter block
+        /// (GET_SCAN_MOTOR_DISTANCE_COMMAND .. GET_UNPRINTABLE_TEMPERATURE_ALERT_COUNT_COMMAND),
+        /// otherwise the other common GETs and the families' GETs.
+        /// </summary>
+        protected List<string> GetGeneratedOperations(bool history, params Type[] familyEnums)
+        {
+            var counters = Enum.GetValues<OperationCommonEnum>()
+                .Where(op => OperationCommonEnum.GET_SCAN_MOTOR_DISTANCE_COMMAND <= op && op <= OperationCommonEnum.GET_UNPRINTABLE_TEMPERATURE_ALERT_COUNT_COMMAND)
+                .Select(op => $"{op}").ToList();
+            var names = history ? counters : Enum.GetNames<OperationCommonEnum>().Except(counters).Concat(familyEnums.SelectMany(Enum.GetNames));
+            return names.Where(name => name.StartsWith("GET_")).Distinct().Where(name =>
+                GenerateSocketCommand(JsonParser.FromObject<JObject>(new CommandObjectModel
+                {
+                    Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
+                    Value = new JObject { { "key", name } },
+                }) ?? new JObject()).protcol != string.Empty).ToList();
+        }
+
         protected override void ProcessInterpretedCommand(JObject interpretedCommand)
         {
             var format = JsonParser.ToObject<string>(interpretedCommand["format"]) ?? "";
@@ -777,11 +797,12 @@ namespace BrivaVo.Library
         private bool syncComplete = false;
 
         /// <summary>
-        /// Reports the end of syncing as succeeded at once. The real waiting is done in SyncWait.
+        /// Stops the sync loops and reports the end of syncing as succeeded at once; the loops
+        /// leave at their next check of SyncEnable.
         /// </summary>
         protected override bool SyncEnd(out Task<bool> taskStatus)
         {
-
+            SyncEnable = false;
             taskStatus = Task.Run(async () =>
             {
                 await Task.Delay(1);
@@ -1129,6 +1150,13 @@ namespace BrivaVo.Library
 
         protected virtual bool GetUICommand(JObject json, Action<bool, JObject?>? callback)
         {
+            // An object argument names one operation to send, as the state-1 UI_STATE poll and
+            // the ink consumption reads do.
+            if (json["argument"] is JObject operation && JsonParser.ToObject<string>(operation["key"]) is { Length: > 0 } key)
+            {
+                this.GetOperation(callback, key);
+                return true;
+            }
             var argument = json["argument"]?.ToString() ?? "";
             switch (argument)
             {
@@ -1280,6 +1308,22 @@ namespace BrivaVo.Library
 
         protected virtual void GetLastBroadcastIndex(Action<bool, JObject?>? callback)
         {
+            this.GetOperation(callback, $"{OperationCommonEnum.GET_LAST_BROADCAST_INDEX_COMMAND}");
+        }
+
+        protected virtual void GetBroadcastCommand(Action<bool, JObject?>? callback, UInt32 broadcastIndex)
+        {
+            // The "_INDEX" suffix is replaced by the index as 8 upper-case hex digits; for example
+            // index 26 gives the suffix "_0000001A". The ack handler matches this form.
+            var param = Regex.Replace($"{OperationCommonEnum.GET_BROADCAST_COMMAND_INDEX}", "_INDEX$", $"_{broadcastIndex:X8}");
+            this.GetOperation(callback, param);
+        }
+
+        /// <summary>
+        /// Sends one UI command operation and tracks it until its ack, nack or resend.
+        /// </summary>
+        protected virtual void GetOperation(Action<bool, JObject?>? callback, string param)
+        {
             ExternalRequest? external = null;
             if(callback != null)
             {
@@ -1290,51 +1334,7 @@ namespace BrivaVo.Library
                 this.processingExternalRequestList.Add(external);
             }
 
-            var param = $"{OperationCommonEnum.GET_LAST_BROADCAST_INDEX_COMMAND}";
             var body = new JObject() { { "key", param } };
-            CommandObjectModel command = new()
-            {
-                Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
-                Value = body
-            };
-            var commandstr = new JObject(JsonParser.FromObject<JObject>(command) ?? new JObject());
-
-            if (this.enqueue(GenerateSocketCommand(commandstr)))
-            {
-                external?.requestOperationList.Add($"{OperationCommonEnum.GET_LAST_BROADCAST_INDEX_COMMAND}");
-                this.operatingList.TryAdd(param, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
-            }
-            else
-            {
-                if (external != null)
-                {
-                    this.processingExternalRequestList.Remove(external);
-
-                    if (callback != null)
-                    {
-                        callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
-                    }
-                }
-            }
-        }
-
-        protected virtual void GetBroadcastCommand(Action<bool, JObject?>? callback, UInt32 broadcastIndex)
-        {
-            ExternalRequest? external = null;
-            if(callback != null)
-            {
-                external = new ExternalRequest()
-                {
-                    operationCallback = callback
-                };
-                this.processingExternalRequestList.Add(external);
-            }
-
-
-            // The "_INDEX" suffix is replaced by the index as 8 upper-case hex digits; for example
-            // index 26 gives the suffix "_0000001A". The ack handler matches this form.
-            var param = Regex.Replace($"{OperationCommonEnum.GET_BROADCAST_COMMAND_INDEX}", "_INDEX$", $"_{broadcastIndex:X8}");
-            var body = new JObject() {{ "key", param }};
             CommandObjectModel command = new()
             {
                 Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
@@ -1349,7 +1349,7 @@ namespace BrivaVo.Library
             }
             else
             {
-                if(external != null)
+                if (external != null)
                 {
                     this.processingExternalRequestList.Remove(external);
 

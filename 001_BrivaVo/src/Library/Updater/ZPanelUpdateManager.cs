@@ -94,7 +94,7 @@ namespace BrivaVo.Library.Updater
             // fetch, whatever task result came back.
             if(this.status_code == -1)
             {
-                await CreateUpdateLog(D2CDiagnostician.PRINTER_UPDATE_RESULT.FIRM_FAILED_GET, this.current_apk_version, this.request_apk_version);
+                await CreateUpdateLog(D2CDiagnostician.PRINTER_UPDATE_RESULT.ZPANEL_FAILED_GET, this.current_apk_version, this.request_apk_version);
             }
             else
             { 

@@ -188,14 +188,13 @@ namespace BrivaVo.Library.D2C.Functions
                         JObject? presetSettingName = JsonParser.FromObject<JObject>(parameter.GetParameter($"{ParameterCommonEnum.PRESET_SETTING_NAME}"));
                         if (presetSettingName != null)
                         {
+                            // The cache is replaced by the names read now.
+                            mediaNameList.Clear();
                             foreach (JToken presetSettingNameValue in presetSettingName.Values())
                             {
                                 string? value = presetSettingNameValue.ToString();
                                 if (value != null && !string.IsNullOrEmpty(value))
                                 {
-                                    // Appends to the existing cache instead of replacing it, so
-                                    // names already held are added again; the later periodic
-                                    // comparison then sees a count difference and resends.
                                     mediaNameList.Add(value);
                                 }
                             }

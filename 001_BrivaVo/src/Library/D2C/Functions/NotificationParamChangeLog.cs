@@ -309,7 +309,7 @@ namespace BrivaVo.Library.D2C.Functions
 		{
 			foreach (var key in ParamList().Keys)
 			{
-				PastParameterDictionary.Add(key, parameter.GetParameter(key));
+				PastParameterDictionary[key] = parameter.GetParameter(key);
 			}
 		}
 

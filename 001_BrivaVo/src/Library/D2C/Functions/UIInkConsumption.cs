@@ -662,9 +662,9 @@ namespace BrivaVo.Library.D2C.Functions
                 // The slot suffix is the 0-based index written as four hex digits. For example,
                 // index 10 gives "_000A".
                 string key = Regex.Replace(OperationCommonEnum.GET_CONSUMPTION_BY_MAINTENANCE_COMMAND_SLOT.ToString(), "_SLOT$", $"_{i:X4}");
-                updateUIInkConsumption(key, requestFields[i]);
-                key = Regex.Replace(OperationCommonEnum.GET_CONSUMPTION_BY_PRINT_COMMAND_SLOT.ToString(), "_SLOT$", $"_{i:X4}");
                 updateUIInkConsumption(key, callbackFields[i]);
+                key = Regex.Replace(OperationCommonEnum.GET_CONSUMPTION_BY_PRINT_COMMAND_SLOT.ToString(), "_SLOT$", $"_{i:X4}");
+                updateUIInkConsumption(key, requestFields[i]);
             }
 
             //コールバックを待つ（レスポンスの時間がかかる場合も考慮して少し長めに待機する。最大10秒）

@@ -42,12 +42,9 @@ public class Print : INotificationFunctions
         }
         if (key.Equals($"{ParameterCommonEnum.PROGRESS_NOW}"))
         {
-            if (value is uint uValue)
+            if (_uistate == 0x0004)
             {
-                if (_uistate == 0x0004)
-                {
-                    _progressNow = Convert.ToUInt32(value);
-                }
+                _progressNow = Convert.ToUInt32(value);
             }
         }
 
