@@ -17,7 +17,9 @@ namespace BrivaVo.OfflineUtility.Models
     {
         public static PrinterModel? Printer { get; private set; } = null;
 
-        public static CommonUtilityControl? Utility { get; private set; } = null;
+        // No initializer: the class initializer then never loads this WPF type, so the non-WPF
+        // parts can be used without WPF (tests).
+        public static CommonUtilityControl? Utility { get; private set; }
 
         /// <summary>
         /// Constructing the receiver starts its listening task, so replies are picked up as soon as

@@ -111,7 +111,7 @@ namespace BrivaVo.OfflineUtility.Models
             }
 
             PrinterInstance.Printer.ConnectionStatus = 
-                (result == SendResult.SUCCESS) ? PrinterConnectStatusEnum.Online : PrinterConnectStatusEnum.Error;
+                (result == SendResult.NO_ERROR) ? PrinterConnectStatusEnum.Online : PrinterConnectStatusEnum.Error;
         }
 
     }

@@ -88,10 +88,10 @@ namespace BrivaVo.OfflineUtility.ViewModels
         {
             // Always joins with "_" whatever separator the device reported. Model "XY-100" and
             // serial "A123" give "XY-100_A123".
-            _machineid = _model + "_" + _serial;
+            Machineid = _model + "_" + _serial;
 
             //ip address
-            _ipAddressStr = CreateIPAddressStr(_ipAddress.ToString());
+            IPAddress = CreateIPAddressStr(_ipAddress.ToString());
 
             //model, app
             if (PrinterInstance.CreatePrinterModel(_ipAddress, _model, _serial) &&
@@ -114,6 +114,7 @@ namespace BrivaVo.OfflineUtility.ViewModels
                 {
                     var ms = new MemoryStream();
                     Resources.default_machine.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    ms.Position = 0;
                     MachineImage = BitmapFrame.Create(ms);
                 }
 
@@ -124,7 +125,7 @@ namespace BrivaVo.OfflineUtility.ViewModels
                 PrinterInstance.Printer.PropertyChanged += Model_PropertyChanged;
 
                 // Reads the current status once, because the handler reacts only to later changes.
-                _message = DisplayStatusMessages[PrinterInstance.Printer?.DisplayStatus ?? PrinterDisplayStatusEnum.Unknown];
+                Message = DisplayStatusMessages[PrinterInstance.Printer?.DisplayStatus ?? PrinterDisplayStatusEnum.Unknown];
             }
             else
             {

@@ -1,4 +1,4 @@
-using mDNSSender;
+using static BrivaVo.OfflineUtility.Models.PrinterSearch.mDNSSender;
 using BrivaVo.OfflineUtility.Models.Constants;
 using System.Net;
 using System.Net.Sockets;
@@ -27,7 +27,7 @@ namespace BrivaVo.OfflineUtility.Models.PrinterSearch
                 bool bResearch = false;
                 do
                 {
-                    if (mDNSSender.mDNSSender.SearchmDNSInfo(mDNSSender.mDNSSender.PRINTER_QNAME, ref holders, 2000, 2000, false) == -2)
+                    if (mDNSSender.SearchmDNSInfo(mDNSSender.PRINTER_QNAME, ref holders, 2000, 2000, false) == -2)
                     {
                         bResearch = true;
                         await Task.Delay(100);
