@@ -169,6 +169,18 @@ public class OfflineUtilityTests
     }
 
     [Fact]
+    public void mDNS_search_whose_port_is_taken_does_not_block_the_next_one()
+    {
+        // The port is held here, so the search fails at its bind, before it sends anything.
+        using var holder = new System.Net.Sockets.UdpClient(System.Net.Sockets.AddressFamily.InterNetwork) { ExclusiveAddressUse = true };
+        try { holder.Client.Bind(new IPEndPoint(IPAddress.Any, 5353)); }
+        catch (System.Net.Sockets.SocketException) { return; }
+        var holders = new List<DNSRecordItemHolder>();
+        Assert.Throws<System.Net.Sockets.SocketException>(() => SearchmDNSInfo(PRINTER_QNAME, ref holders, 100, 100, false));
+        Assert.Throws<System.Net.Sockets.SocketException>(() => SearchmDNSInfo(PRINTER_QNAME, ref holders, 100, 100, false));
+    }
+
+    [Fact]
     public void Device_ID_status_takes_the_first_state_in_priority()
     {
         // Record 00 (status version) "01", record 01 (operating state) PRINTING | READY.

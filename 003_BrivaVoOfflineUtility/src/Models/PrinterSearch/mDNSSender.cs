@@ -922,7 +922,17 @@ namespace BrivaVo.OfflineUtility.Models.PrinterSearch
                 receiver.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.IpTimeToLive, true);
 
                 // 全アドレスのmDNSポートで受付
-                receiver.Client.Bind(new IPEndPoint(IPAddress.Any, MDNS_PORT));
+                try
+                {
+                    receiver.Client.Bind(new IPEndPoint(IPAddress.Any, MDNS_PORT));
+                }
+                catch (SocketException)
+                {
+                    // The port is taken: the search ends here, and the next one may try again.
+                    IsMulticastWaiting = false;
+                    receiver.Close();
+                    throw;
+                }
                 receiver.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, reseach_time);
 
                 List<UdpClient> sender_list = new List<UdpClient>();
