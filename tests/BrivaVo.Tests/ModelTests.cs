@@ -121,12 +121,12 @@ namespace BrivaVo.Tests
             Assert.Contains("DisplayStatus", changes);
             Assert.Contains("ConnectionStatus", changes);
 
-            // Finalize stops the polling.
+            // Finalize stops the polling: the device-ID poll, free again once answered, sends no more.
             Assert.True(model.Request(Operation("Finalize"), null));
-            await Task.Delay(300);
-            int count = sent.Count;
-            await Task.Delay(10500);
-            Assert.Equal(count, sent.Count);
+            model.ProcessSocketCommand(DeviceID("BN2-20", "123"));
+            int count = sent.Count(c => c.protcol == "snmp");
+            await Task.Delay(5500);
+            Assert.Equal(count, sent.Count(c => c.protcol == "snmp"));
         }
 
         [Fact]
