@@ -1,7 +1,8 @@
 // PrinterStub: a stand-in for the network printer that the offline utility
 // (003_BrivaVoOfflineUtility) talks to, for runs and tests on this machine. It is written from
 // what 003's code sends and expects to read, references nothing of the product, and listens
-// on loopback only (127.0.0.1), on the fixed ports the code uses:
+// on every IPv4 address of this machine (so the auto search's SNMP broadcast reaches it), on the
+// fixed ports the code uses:
 //  - UDP 161: an SNMP v1 GET of the device-ID OID 1.3.6.1.4.1.25816.3.2.1.1 is answered with
 //    the device-ID string "MFG:...;MDL:<model>;...;SN:<serial>;MODE:<mode>;" (SNMPProtocol.cs,
 //    DeviceIDCommander.cs, RDGdeviceIDValue.cs). Other OIDs get no answer.
@@ -28,7 +29,11 @@ public sealed class PrinterStub : IDisposable
     public const int BroadcastPort = 60501;
     public const string DeviceIdOid = "1.3.6.1.4.1.25816.3.2.1.1";
 
+    /// <summary>Where UI broadcasts are sent from and to (the PC on this machine).</summary>
     public static readonly IPAddress Address = IPAddress.Loopback;
+
+    /// <summary>Where SNMP and commands are heard: every IPv4 address of this machine.</summary>
+    public static readonly IPAddress ListenAddress = IPAddress.Any;
 
     private static readonly byte[] DeviceIdOidBytes = EncodeOid(DeviceIdOid);
 
@@ -60,8 +65,8 @@ public sealed class PrinterStub : IDisposable
     public void Start()
     {
         cts = new CancellationTokenSource();
-        snmp = new UdpClient(new IPEndPoint(Address, SnmpPort));
-        listener = new TcpListener(Address, CommandPort);
+        snmp = new UdpClient(new IPEndPoint(ListenAddress, SnmpPort));
+        listener = new TcpListener(ListenAddress, CommandPort);
         listener.Start();
         loops.Add(SnmpLoop(snmp, cts.Token));
         loops.Add(AcceptLoop(listener, cts.Token));

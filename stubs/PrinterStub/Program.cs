@@ -1,4 +1,4 @@
-// Runs the printer stand-in (PrinterStub.cs) on 127.0.0.1 until Ctrl+C.
+// Runs the printer stand-in (PrinterStub.cs) on every IPv4 address of this machine until Ctrl+C.
 // Usage: PrinterStub MODEL SERIAL [--mode APPLICATION|IPL] [--ack FF:RRRR=HEX]... [--remote CCCC=HEX]...
 //   --ack    parameter bytes of the UI ack for function FF and role RRRR (hex)
 //   --remote value of a remote status read of command CCCC (hex)
@@ -38,7 +38,7 @@ foreach (var remote in remotes)
 }
 
 stub.Start();
-Console.WriteLine($"PrinterStub on {PrinterStub.Address}: SNMP udp/{PrinterStub.SnmpPort}, commands tcp/{PrinterStub.CommandPort}; device ID {stub.DeviceId}");
+Console.WriteLine($"PrinterStub on {PrinterStub.ListenAddress}: SNMP udp/{PrinterStub.SnmpPort}, commands tcp/{PrinterStub.CommandPort}; device ID {stub.DeviceId}");
 
 var stop = new TaskCompletionSource();
 Console.CancelKeyPress += (_, e) => { e.Cancel = true; stop.TrySetResult(); };

@@ -51,6 +51,16 @@ public class OfflineUtilityTests
     }
 
     [Fact]
+    public async Task Auto_search_finds_the_printer_on_this_machine()
+    {
+        // The one test that sends the program's SNMP broadcast and mDNS query.
+        using var stub = Printer();
+        var found = await PrinterSearcher.SearchPrinter();
+        var info = Assert.Single(found, p => p.Machineid == "BN2-20_A1234");
+        Assert.Equal("BN2.dll", info.DllName);
+    }
+
+    [Fact]
     public void Search_refuses_a_printer_in_boot_mode()
     {
         using var stub = Printer(mode: "IPL");
