@@ -255,8 +255,14 @@ namespace BrivaVo.Library.D2C.Functions
             {
                 // MinValue marks the upload as running, so an overlapping call returns at once.
                 lastUpdateTime = DateTimeOffset.MinValue;
-                await this.UploadInkSlotInfo();
-                lastUpdateTime = DateTimeOffset.Now;
+                try
+                {
+                    await this.UploadInkSlotInfo();
+                }
+                finally
+                {
+                    lastUpdateTime = DateTimeOffset.Now;
+                }
             }
         }
 
