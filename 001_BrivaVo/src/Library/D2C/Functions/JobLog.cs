@@ -220,6 +220,7 @@ namespace BrivaVo.Library.D2C.Functions
             else if (key == $"{ParameterCommonEnum.CURRENT_MEDIA}")
             {
                 int currentMedia = Convert.ToInt32(value);
+                this.currentMediaNumber = (uint)currentMedia;
                 this.paramChangeQueue.Enqueue(new KeyValuePair<string, object>(key, (uint)currentMedia));
             }
 
@@ -273,130 +274,140 @@ namespace BrivaVo.Library.D2C.Functions
 
         private Task GenerateCreateTask(string jobName = "", string jobid = "")
         {
+            Task? ownTask = null;
             Action generateTask = async () =>
             {
-                // The returned Task only wraps this async lambda, so it completes at the first
-                // await. A non-null CreateTask, not that Task's state, is what marks a job as
-                // being tracked. The check returns at once if the job was cleared before the
-                // delegate ran.
-                if (this.CreateTask == null) { return; }
-                JobLogClass uploadJob = new JobLogClass()
+                try
                 {
-                    Machineid = this.Machineid(),
-                    StartStateIndex = this.paramChangeStateIndex,
-                    EndStateIndex = this.paramChangeStateIndex,
-                    JobName = jobName,
-                    Jobid = jobid,
-                };
-
-                // For this machine id prefix the media name is always left empty.
-                if (uploadJob.Machineid.StartsWith("ER-642_") == true)
-                {
-                    uploadJob.MediaName = String.Empty;
-                }
-                else
-                {
-                    var medLibraryParameter = JsonParser.FromObject<JObject>(this.parameter.GetParameter($"{ParameterCommonEnum.PRESET_SETTING_NAME}"));
-                    if (medLibraryParameter != null)
+                    // The returned Task only wraps this async lambda, so it completes at the first
+                    // await. A non-null CreateTask, not that Task's state, is what marks a job as
+                    // being tracked. The check returns at once if the job was cleared before the
+                    // delegate ran.
+                    if (this.CreateTask == null) { return; }
+                    JobLogClass uploadJob = new JobLogClass()
                     {
-                        // The media number is read from the parameter only on first use and cached
-                        // after that. UInt32.MaxValue means not read yet.
-                        if(this.currentMediaNumber == UInt32.MaxValue)
-                        {
-                            this.currentMediaNumber = (uint)Convert.ToInt32(this.parameter.GetParameter($"{ParameterCommonEnum.CURRENT_MEDIA}"));
-                        }
-                        uploadJob.MediaName = JsonParser.ToObject<string>(medLibraryParameter[$"{this.currentMediaNumber}"]) ?? String.Empty;
-                    }
-                    else
+                        Machineid = this.Machineid(),
+                        StartStateIndex = this.paramChangeStateIndex,
+                        EndStateIndex = this.paramChangeStateIndex,
+                        JobName = jobName,
+                        Jobid = jobid,
+                    };
+
+                    // For this machine id prefix the media name is always left empty.
+                    if (uploadJob.Machineid.StartsWith("ER-642_") == true)
                     {
                         uploadJob.MediaName = String.Empty;
                     }
-                }
-
-                while (true)
-                {
-                    // Polls the shared change queue every 100 ms until a finish condition returns.
-                    await Task.Delay(100);
-                    while (this.paramChangeQueue.TryDequeue(out KeyValuePair<string, object> kvp))
+                    else
                     {
-                        // The finish check runs before the change is applied. A new job name or id
-                        // therefore closes the current record, and the new job gets its own task
-                        // and record.
-                        if (CheckFinishTask(uploadJob, kvp) == true)
+                        var medLibraryParameter = JsonParser.FromObject<JObject>(this.parameter.GetParameter($"{ParameterCommonEnum.PRESET_SETTING_NAME}"));
+                        if (medLibraryParameter != null)
                         {
-                            // StartStateIndex and EndStateIndex are both the UI state index: the
-                            // one at job start and the one at finish.
-                            uploadJob.EndStateIndex = this.paramChangeStateIndex;
-                            // The record is saved locally with UploadState IMMEDE before it is
-                            // queued. If the local write fails, or there is no accessor, it is
-                            // neither queued nor uploaded.
-                            if (await CreateJobLogToLocalResource(uploadJob) == true)
+                            // The media number is read from the parameter only on first use and cached
+                            // after that. UInt32.MaxValue means not read yet.
+                            if(this.currentMediaNumber == UInt32.MaxValue)
                             {
-                                this.ImmedeJobLogQueue.Enqueue(uploadJob);
+                                this.currentMediaNumber = (uint)Convert.ToInt32(this.parameter.GetParameter($"{ParameterCommonEnum.CURRENT_MEDIA}"));
                             }
-                            return;
+                            uploadJob.MediaName = JsonParser.ToObject<string>(medLibraryParameter[$"{this.currentMediaNumber}"]) ?? String.Empty;
                         }
-                        if (kvp.Key == $"{ParameterCommonEnum.JOB_NAME}")
+                        else
                         {
-                            var newJobName = kvp.Value as string;
-                            if (newJobName != null)
+                            uploadJob.MediaName = String.Empty;
+                        }
+                    }
+
+                    while (true)
+                    {
+                        // Polls the shared change queue every 100 ms until a finish condition returns.
+                        await Task.Delay(100);
+                        while (this.paramChangeQueue.TryDequeue(out KeyValuePair<string, object> kvp))
+                        {
+                            // The finish check runs before the change is applied. A new job name or id
+                            // therefore closes the current record, and the new job gets its own task
+                            // and record.
+                            if (CheckFinishTask(uploadJob, kvp) == true)
                             {
-                                if (String.IsNullOrEmpty(newJobName) == false)
+                                // StartStateIndex and EndStateIndex are both the UI state index: the
+                                // one at job start and the one at finish.
+                                uploadJob.EndStateIndex = this.paramChangeStateIndex;
+                                // The record is saved locally with UploadState IMMEDE before it is
+                                // queued. If the local write fails, or there is no accessor, it is
+                                // neither queued nor uploaded.
+                                if (await CreateJobLogToLocalResource(uploadJob) == true)
                                 {
-                                    uploadJob.JobName = newJobName;
+                                    this.ImmedeJobLogQueue.Enqueue(uploadJob);
+                                }
+                                return;
+                            }
+                            if (kvp.Key == $"{ParameterCommonEnum.JOB_NAME}")
+                            {
+                                var newJobName = kvp.Value as string;
+                                if (newJobName != null)
+                                {
+                                    if (String.IsNullOrEmpty(newJobName) == false)
+                                    {
+                                        uploadJob.JobName = newJobName;
+                                    }
                                 }
                             }
-                        }
-                        if (kvp.Key == $"{ParameterCommonEnum.JOB_SHEET}")
-                        {
-                            var profile = kvp.Value as string;
-                            if (profile != null)
+                            if (kvp.Key == $"{ParameterCommonEnum.JOB_SHEET}")
                             {
-                                if (String.IsNullOrEmpty(profile) == false)
+                                var profile = kvp.Value as string;
+                                if (profile != null)
                                 {
-                                    uploadJob.ProfileName = profile;
+                                    if (String.IsNullOrEmpty(profile) == false)
+                                    {
+                                        uploadJob.ProfileName = profile;
+                                    }
                                 }
                             }
-                        }
-                        if (kvp.Key == $"{ParameterCommonEnum.JOB_ID}")
-                        {
-                            var newJobId = kvp.Value as string;
-                            if (newJobId != null)
+                            if (kvp.Key == $"{ParameterCommonEnum.JOB_ID}")
                             {
-                                if (String.IsNullOrEmpty(newJobId) == false)
+                                var newJobId = kvp.Value as string;
+                                if (newJobId != null)
                                 {
-                                    uploadJob.Jobid = newJobId;
+                                    if (String.IsNullOrEmpty(newJobId) == false)
+                                    {
+                                        uploadJob.Jobid = newJobId;
+                                    }
                                 }
                             }
-                        }
-                        if (kvp.Key == $"{ParameterCommonEnum.JOB_SIZE_FEED}")
-                        {
-                            var length = kvp.Value;
-                            if (length is uint == true)
+                            if (kvp.Key == $"{ParameterCommonEnum.JOB_SIZE_FEED}")
                             {
-                                var value = (uint)length;
-                                if (value != 0)
+                                var length = kvp.Value;
+                                if (length is uint == true)
                                 {
-                                    uploadJob.Length = value;
+                                    var value = (uint)length;
+                                    if (value != 0)
+                                    {
+                                        uploadJob.Length = value;
+                                    }
                                 }
                             }
-                        }
-                        if (kvp.Key == $"{ParameterCommonEnum.JOB_SIZE_SCAN}")
-                        {
-                            var width = kvp.Value;
-                            if (width is uint == true)
+                            if (kvp.Key == $"{ParameterCommonEnum.JOB_SIZE_SCAN}")
                             {
-                                var value = (uint)width;
-                                if (value != 0)
+                                var width = kvp.Value;
+                                if (width is uint == true)
                                 {
-                                    uploadJob.Width = value;
+                                    var value = (uint)width;
+                                    if (value != 0)
+                                    {
+                                        uploadJob.Width = value;
+                                    }
                                 }
                             }
                         }
                     }
                 }
+                catch (Exception ex)
+                {
+                    if (this.CreateTask == ownTask) { this.CreateTask = null; }
+                    this._log.GetLogger()?.Info(ex.ToString());
+                }
             };
-            return new Task(generateTask);
+            ownTask = new Task(generateTask);
+            return ownTask;
         }
 
         private bool CheckFinishTask(JobLogClass uploadJob, KeyValuePair<string, object> kvp)
