@@ -96,8 +96,8 @@ namespace BrivaVo.Library.D2C.Functions
             try
             {
                 // Cleared before the request so that a periodic tick arriving while this upload is
-                // in flight sees MinValue and returns early; if the request throws, it stays
-                // MinValue and no further status report is ever sent.
+                // in flight sees MinValue and returns early; if the request throws, it is reset
+                // in the catch so that a later tick can report again.
                 lastUpdateTime = DateTimeOffset.MinValue;
 
                 D2CDiagnosticianObjectModel request = new D2CDiagnosticianObjectModel { Key = D2CDiagnosticianObjectModel.D2CDIAGNOSTICIAN.D2CINVOKE };
@@ -123,6 +123,7 @@ namespace BrivaVo.Library.D2C.Functions
             }
             catch (Exception ex)
             {
+                lastUpdateTime = DateTimeOffset.Now;
                 throw ex;
             }
         }
