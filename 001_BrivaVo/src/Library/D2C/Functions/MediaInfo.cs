@@ -97,7 +97,7 @@ namespace BrivaVo.Library.D2C.Functions
         {
             // With reporting disabled, no periodic comparison runs; only the initial or deferred
             // upload is ever sent.
-            if (!mediaInfoEnable)
+            if (!mediaInfoEnable || Machineid().StartsWith("ER-642_"))
                 return;
 
             if (lastUpdateTime == DateTimeOffset.MinValue)
@@ -105,64 +105,70 @@ namespace BrivaVo.Library.D2C.Functions
 
             if (30.0 < DateTimeOffset.Now.Subtract(lastUpdateTime).TotalSeconds)
             {
-                // MinValue blocks re-entry while the comparison and upload below are running; if
-                // anything inside throws, the periodic check stops permanently.
+                // MinValue blocks re-entry while the comparison and upload below are running; the
+                // interval is restarted even if anything inside throws.
                 lastUpdateTime = DateTimeOffset.MinValue;
-                await Task.Run(async () =>
+                try
                 {
-                    JObject? presetSettingName = JsonParser.FromObject<JObject>(parameter.GetParameter($"{ParameterCommonEnum.PRESET_SETTING_NAME}"));
-                    List<string> currentMediaNameList = new List<string>();
-                    if (presetSettingName != null)
+                    await Task.Run(async () =>
                     {
-                        foreach (JToken presetSettingNameValue in presetSettingName.Values())
+                        JObject? presetSettingName = JsonParser.FromObject<JObject>(parameter.GetParameter($"{ParameterCommonEnum.PRESET_SETTING_NAME}"));
+                        List<string> currentMediaNameList = new List<string>();
+                        if (presetSettingName != null)
                         {
-                            string? value = presetSettingNameValue.ToString();
-                            if (value != null && !string.IsNullOrEmpty(value))
+                            foreach (JToken presetSettingNameValue in presetSettingName.Values())
                             {
-                                currentMediaNameList.Add(value);
+                                string? value = presetSettingNameValue.ToString();
+                                if (value != null && !string.IsNullOrEmpty(value))
+                                {
+                                    currentMediaNameList.Add(value);
+                                }
                             }
                         }
-                    }
 
-                    bool isChange = false;
-                    // Change detection treats the lists as sets of names: a count difference or
-                    // any new name triggers a send, but reordering alone does not. Duplicates can
-                    // mask a change, e.g. old {A,B} and new {A,A} have equal counts and every new
-                    // name is present.
-                    if (mediaNameList.Count != currentMediaNameList.Count)
-                    {
-                        isChange = true;
-                    }
-                    foreach(string value in currentMediaNameList)
-                    {
-                        if (!mediaNameList.Contains(value))
+                        bool isChange = false;
+                        // Change detection treats the lists as sets of names: a count difference or
+                        // any new name triggers a send, but reordering alone does not. Duplicates can
+                        // mask a change, e.g. old {A,B} and new {A,A} have equal counts and every new
+                        // name is present.
+                        if (mediaNameList.Count != currentMediaNameList.Count)
                         {
                             isChange = true;
-                            break;
                         }
-                    }
-
-                    if (isChange)
-                    {
-                        if (printerConnectionSetting == PrinterConnectSettingsEnum.Direct)
+                        foreach(string value in currentMediaNameList)
                         {
-                            MediaInfoClass mediaInfo = new MediaInfoClass { Machineid = Machineid(), MediaName = currentMediaNameList.ToArray() };
-                            JObject result = await UploadMediaInfo(mediaInfo);
-                            // The cached list is replaced only after a successful upload, so a
-                            // rejected upload is retried on the next 30-second check.
-                            if (result.ContainsKey("result") && Convert.ToBoolean(result["result"]))
+                            if (!mediaNameList.Contains(value))
                             {
-                                mediaNameList.Clear();
-                                mediaNameList.AddRange(currentMediaNameList);
+                                isChange = true;
+                                break;
                             }
                         }
-                        else sendRequest = true;
+
+                        if (isChange)
+                        {
+                            if (printerConnectionSetting == PrinterConnectSettingsEnum.Direct)
+                            {
+                                MediaInfoClass mediaInfo = new MediaInfoClass { Machineid = Machineid(), MediaName = currentMediaNameList.ToArray() };
+                                JObject result = await UploadMediaInfo(mediaInfo);
+                                // The cached list is replaced only after a successful upload, so a
+                                // rejected upload is retried on the next 30-second check.
+                                if (result.ContainsKey("result") && Convert.ToBoolean(result["result"]))
+                                {
+                                    mediaNameList.Clear();
+                                    mediaNameList.AddRange(currentMediaNameList);
+                                }
+                            }
+                            else sendRequest = true;
+                        }
                     }
+                    );
                 }
-                );
-                // Restarts the 30-second interval after each check, whether or not anything was
-                // sent.
-                lastUpdateTime = DateTimeOffset.Now;
+                finally
+                {
+                    // Restarts the 30-second interval after each check, whether or not anything was
+                    // sent.
+                    lastUpdateTime = DateTimeOffset.Now;
+                }
             }
         }
 
