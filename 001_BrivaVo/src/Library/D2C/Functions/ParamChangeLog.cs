@@ -343,25 +343,31 @@ namespace BrivaVo.Library.D2C.Functions
             if (5 < DateTimeOffset.Now.Subtract(lastUpdateTime).TotalSeconds)
             {
                 lastUpdateTime = DateTimeOffset.MinValue;
-                while (!ImmedeParamChangeLogQueue.IsEmpty)
+                try
                 {
-                    if (!ImmedeParamChangeLogQueue.TryDequeue(out ParamChangeLogClass log))
+                    while (!ImmedeParamChangeLogQueue.IsEmpty)
                     {
-                        break;
-                    }
+                        if (!ImmedeParamChangeLogQueue.TryDequeue(out ParamChangeLogClass log))
+                        {
+                            break;
+                        }
 
-                    // The upload sets UploadState on the item, and the following update writes
-                    // that state back so a restart does not resend rows that were already
-                    // delivered.
-                    await UploadParamChangeLog(log);
-                    await UpdateParamChangeLogToLocalResource(log);
-                    if (2 == log.UploadState)
-                    {
-                        RetryParamChangeLogQueue.Enqueue(log);
+                        // The upload sets UploadState on the item, and the following update writes
+                        // that state back so a restart does not resend rows that were already
+                        // delivered.
+                        await UploadParamChangeLog(log);
+                        await UpdateParamChangeLogToLocalResource(log);
+                        if (2 == log.UploadState)
+                        {
+                            RetryParamChangeLogQueue.Enqueue(log);
+                        }
+                        log = null;
                     }
-                    log = null;
                 }
-                lastUpdateTime = DateTimeOffset.Now;
+                finally
+                {
+                    lastUpdateTime = DateTimeOffset.Now;
+                }
             }
             #endregion
         }
