@@ -191,11 +191,17 @@ namespace BrivaVo.Library.D2C.Functions
                     // value set while the printer was offline.
                     this.periodicInterval = 24;
                     this.sendingFlag = true;
-                    await this.UploadParamFile(DateTimeOffset.Now, "periodic");
-                    // lastUpdateTime is stamped after the upload finishes, so a slow upload pushes
-                    // the next due time later by its own duration.
-                    this.lastUpdateTime = DateTimeOffset.Now;
-                    this.sendingFlag = false;
+                    try
+                    {
+                        await this.UploadParamFile(DateTimeOffset.Now, "periodic");
+                        // lastUpdateTime is stamped after the upload finishes, so a slow upload pushes
+                        // the next due time later by its own duration.
+                        this.lastUpdateTime = DateTimeOffset.Now;
+                    }
+                    finally
+                    {
+                        this.sendingFlag = false;
+                    }
                 }
                 else
                 {
@@ -234,10 +240,10 @@ namespace BrivaVo.Library.D2C.Functions
         /// <returns></returns>
         public async Task ExexuteParameterChangeProcess(string key, object value, DateTimeOffset dateTime)
         {
-            // This skips only when auto-connect is off and the printer is connected; every other
-            // combination falls through to the ejection check.
-            if (this.printerConnectionSetting != PrinterConnectSettingsEnum.AUTO_CONNECT &&
-                this.printerConnectionStatus() == PrinterConnectStatusEnum.CONNECT)
+            // This skips when auto-connect is off or the printer is not connected; only
+            // auto-connect with a live connection falls through to the ejection check.
+            if (this.printerConnectionSetting != PrinterConnectSettingsEnum.AUTO_CONNECT ||
+                this.printerConnectionStatus() != PrinterConnectStatusEnum.CONNECT)
             {
                 return;
             }
@@ -290,8 +296,7 @@ namespace BrivaVo.Library.D2C.Functions
         /// <returns>お客様の返答</returns>
         private async Task<JObject?> UploadParamFile(DateTimeOffset dateTime, string filetype)
         {
-            // The return value may be null if Request returns null, and response.ContainsKey below
-            // would then throw.
+            // The return value may be null if Request returns null; that case is treated as a failure.
             JObject? response = null;
 
             // 1秒間隔で取得しているが、ビームで全パラ取得がうまくいかないときがある。
@@ -338,7 +343,8 @@ namespace BrivaVo.Library.D2C.Functions
             response = await Request.Invoke(reqJson);
 
             // 返却値取得
-            bool result = (response.ContainsKey("result") &&
+            bool result = (response != null &&
+                           response.ContainsKey("result") &&
                            (JsonParser.ToObject<bool?>(response["result"]) is bool resultResBool) &&
                            resultResBool);
             if (!result)
