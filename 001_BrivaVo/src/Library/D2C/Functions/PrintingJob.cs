@@ -352,12 +352,13 @@ namespace BrivaVo.Library.D2C.Functions
                     ["machineid"] = Machineid(),
                 },
             };
-            // If the model does not convert, an empty object is sent; a null response would make
-            // ContainsKey below throw.
+            // If the model does not convert, an empty object is sent; a null response counts
+            // as a failure below.
             response = await Request.Invoke(JsonParser.FromObject(reqObj) ?? new JObject());
 
             // 返却値取得
-            bool result = (response.ContainsKey("result") &&
+            bool result = (response != null &&
+                           response.ContainsKey("result") &&
                            (JsonParser.ToObject<bool?>(response["result"]) is bool resultResBool) &&
                            resultResBool);
             if (!result)
