@@ -259,15 +259,6 @@ namespace BrivaVo.Library
         /// <param name="interpretedCommand">解析結果</param>
         private void ProcessInterpretedDeviceIDCommand(JObject interpretedCommand)
         {
-            //コールバックがあるだけ呼び出し
-            while(!DeviceIDCallbackList.IsEmpty) {
-                if(DeviceIDCallbackList.TryDequeue(out Action<bool,JObject> callback)) {
-                    if(callback != null) {
-                        callback(true,new JObject() { ["reason"] = 0 });
-                    }
-                }
-            }
-
             // DeviceID取得完了を示すフラグをオフ
             GettingDeviceID = false;
             JArray parameters = JsonParser.ToObject<JArray>(interpretedCommand["params"]);
@@ -275,7 +266,7 @@ namespace BrivaVo.Library
             // entries in one reply share a single ChangeDatetime.
             DateTimeOffset currentTime = JsonParser.ToObject<DateTimeOffset?>(interpretedCommand["time"]) ?? DateTimeOffset.Now;
             if(parameters == null) {
-                return;
+                parameters = new JArray();
             }
 
             foreach(JToken j in parameters) {
@@ -292,6 +283,15 @@ namespace BrivaVo.Library
                             };
                             Parameter.SetParameter(JsonParser.FromObject<JObject>(model) ?? new JObject());
                         }
+                    }
+                }
+            }
+
+            //コールバックがあるだけ呼び出し
+            while(!DeviceIDCallbackList.IsEmpty) {
+                if(DeviceIDCallbackList.TryDequeue(out Action<bool,JObject> callback)) {
+                    if(callback != null) {
+                        callback(true,new JObject() { ["reason"] = 0 });
                     }
                 }
             }
@@ -896,6 +896,8 @@ namespace BrivaVo.Library
                 getted = false;
                 //終了状態もするまでループ
                 while (SyncEnable) {
+                    // 前回の応答が届かなくても毎回コマンドを送信する
+                    GettingDeviceID = false;
                     // An empty request object is enough, because GetDeviceID builds its own
                     // command and ignores the request content.
                     GetDeviceID(new JObject(), (result, details) => {
@@ -1139,13 +1141,6 @@ namespace BrivaVo.Library
                         });
                         return false;
                 }
-
-                // This success callback also runs after ReqUpdateMode or ReqReboot has already
-                // reported an enqueue failure, so the caller can receive both false and true.
-                Task.Run(async () => {
-                    await Task.Delay(1);
-                    callback?.Invoke(true, new JObject() { ["reason"] = 0 });
-                });
             }
             return true;
         }
@@ -1173,6 +1168,12 @@ namespace BrivaVo.Library
                     callback?.Invoke(false, new JObject() { ["reason"] = 1 });
                 });
             }
+            else {
+                Task.Run(async () => {
+                    await Task.Delay(1);
+                    callback?.Invoke(true, new JObject() { ["reason"] = 0 });
+                });
+            }
         }
 
         /// <summary>
@@ -1196,6 +1197,12 @@ namespace BrivaVo.Library
                 Task.Run(async () => {
                     await Task.Delay(1);
                     callback?.Invoke(false, new JObject() { ["reason"] = 1 });
+                });
+            }
+            else {
+                Task.Run(async () => {
+                    await Task.Delay(1);
+                    callback?.Invoke(true, new JObject() { ["reason"] = 0 });
                 });
             }
         }
