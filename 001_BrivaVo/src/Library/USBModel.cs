@@ -172,25 +172,13 @@ namespace BrivaVo.Library
         }
         private void ProcessInterpretedDeviceIDCommand(JObject interpretedCommand)
         {
-            // Callbacks are answered before the parameters are applied, so a caller may run before
-            // the new values are stored.
-            while (!this.DeviceIDCallbackList.IsEmpty)
-            {
-                if (this.DeviceIDCallbackList.TryDequeue(out var callback) && !(callback is null))
-                {
-                    callback?.Invoke(true, new JObject() { ["reason"] = 0 });
-                }
-            }
-            // Cleared only after draining, so a request that arrives during the drain may still
-            // just queue and wait for the next reply.
-            this.GettingDeviceID = false;
-
             var parameterList = JsonParser.ToObject<JArray>(interpretedCommand["params"]);
             // A missing or unreadable time falls back to the local receive time.
             var time = JsonParser.ToObject<DateTimeOffset?>(interpretedCommand["time"]) ?? DateTimeOffset.Now;
 
             if (parameterList is null)
             {
+                this.AnswerDeviceIDCallbacks();
                 return;
             }
             foreach (JToken item in parameterList)
@@ -220,6 +208,23 @@ namespace BrivaVo.Library
                 // a key are skipped.
                 this.Parameter.SetParameter(JsonParser.FromObject<JObject>(changeModel) ?? new JObject());
             }
+
+            this.AnswerDeviceIDCallbacks();
+        }
+        private void AnswerDeviceIDCallbacks()
+        {
+            // Callbacks are answered after the parameters are applied, so a caller sees the new
+            // values.
+            while (!this.DeviceIDCallbackList.IsEmpty)
+            {
+                if (this.DeviceIDCallbackList.TryDequeue(out var callback) && !(callback is null))
+                {
+                    callback?.Invoke(true, new JObject() { ["reason"] = 0 });
+                }
+            }
+            // Cleared only after draining, so a request that arrives during the drain may still
+            // just queue and wait for the next reply.
+            this.GettingDeviceID = false;
         }
         private void ProcessInterpretedUSBCommand(JObject interpretedCommand)
         {
@@ -453,12 +458,12 @@ namespace BrivaVo.Library
         }
         protected virtual void SyncCommand()
         {
+            // Reset so that SyncWait waits for a result from this loop, not from an earlier
+            // one.
+            this.getted = false;
             this.SyncThread = Task.Run(async () =>
             {
                 await Task.Delay(10);
-                // Reset so that SyncWait waits for a result from this loop, not from an earlier
-                // one.
-                this.getted = false;
                 while (this.SyncEnable)
                 {
                     // While a request is still outstanding, each tick only adds another callback,
@@ -573,17 +578,12 @@ namespace BrivaVo.Library
 
                 if (callback != null)
                 {
-                    // ContainsKey followed by TryAdd is not atomic; the Add calls write into a
-                    // plain List.
-                    if (!this.USBCommandCallbackDictionary.ContainsKey(key))
-                    {
-                        this.USBCommandCallbackDictionary.TryAdd(key, new List<Action<bool, JObject>>());
-                        this.USBCommandCallbackDictionary[key].Add(callback);
-                    }
-                    else
-                    {
-                        this.USBCommandCallbackDictionary[key].Add(callback);
-                    }
+                    // A new list is stored on every registration, so a list being answered is
+                    // never modified.
+                    this.USBCommandCallbackDictionary.AddOrUpdate(
+                        key,
+                        _ => new List<Action<bool, JObject>>() { callback },
+                        (_, list) => new List<Action<bool, JObject>>(list) { callback });
                 }
 
                 return true;
