@@ -78,7 +78,7 @@ namespace BrivaVo.Library.Updater
                 else
                 {
 
-                    IsNeedUpdateFirmVersion = false;
+                    IsNeedUpdatePanelVersion = false;
                     updatetime = 0;
                 }
             }
