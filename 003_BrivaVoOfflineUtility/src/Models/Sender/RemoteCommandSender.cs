@@ -125,14 +125,15 @@ namespace BrivaVo.OfflineUtility.Models.Sender
 
                 // 5秒タイムアウト
                 bool isConnected = asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(5));
-                // EndConnect rethrows any connect error as a SocketException, which the handler
-                // below reports as OFFLINE.
-                tcp.EndConnect(asyncResult);
 
                 if (!isConnected)
                 {
                     throw new Exception("Failed to connect.");
                 }
+
+                // EndConnect rethrows any connect error as a SocketException, which the handler
+                // below reports as OFFLINE.
+                tcp.EndConnect(asyncResult);
 
                 // 出力ストリームの取得
                 ns = tcp.GetStream();
@@ -189,6 +190,7 @@ namespace BrivaVo.OfflineUtility.Models.Sender
                         break;
 
                     case "GET":
+                        response.Result = false;
                         // ステータス、ファーム、モデルは特別制御
                         if (new ushort[] { 0x0001, 0x0002, 0x0003, 0x0005, 0x00ED, 0x00EE, 0x00EF }.Contains(request.Cmd))
                         {
