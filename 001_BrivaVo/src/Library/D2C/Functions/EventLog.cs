@@ -193,36 +193,40 @@ namespace BrivaVo.Library.D2C.Functions
             const double LOG_UPLOAD_INTERVAL = 5.0; //sec
             if (LOG_UPLOAD_INTERVAL < (DateTimeOffset.Now.Subtract(lastUpdateTime).TotalSeconds))
             {
-                // Set before the loop so a concurrent call sees the pass as running. It is only
-                // reset after the queue drains; an exception from the loop would leave it at
-                // MinValue and stop later periodic passes.
+                // Set before the loop so a concurrent call sees the pass as running. It is reset
+                // after the queue drains, or when an upload throws.
                 lastUpdateTime = DateTimeOffset.MinValue;
 
-                while (!ImmedeEventLogQueue.IsEmpty)
+                try
                 {
-                    // TryDequeue can still fail if another consumer took the item after the
-                    // IsEmpty check, so the loop exits rather than spinning.
-                    if (!ImmedeEventLogQueue.TryDequeue(out var log)) { break; }
-
-                    // reqest
-                    await UploadEventLog(log);
-
-                    // update
-                    await UpdateEventLogToLocalResource(log);
-
-                    // Backup data into RetryQueue.
-                    // Decouple redundancy of processed logs.
-                    // (The log of RetryQueue is only stored in memory.)
-                    // Do not backup in case of no response.
-                    if (log.UploadState == (int)UploadStateValue.DONE_RETRY_WAIT)
+                    while (!ImmedeEventLogQueue.IsEmpty)
                     {
-                        // Failed records go to the retry queue in memory only. Periodic passes
-                        // never drain that queue; only UploadAllData does.
-                        RetryEventLogQueue.Enqueue(log);
+                        // TryDequeue can still fail if another consumer took the item after the
+                        // IsEmpty check, so the loop exits rather than spinning.
+                        if (!ImmedeEventLogQueue.TryDequeue(out var log)) { break; }
+
+                        // reqest
+                        await UploadEventLog(log);
+
+                        // update
+                        await UpdateEventLogToLocalResource(log);
+
+                        // Backup data into RetryQueue.
+                        // Decouple redundancy of processed logs.
+                        // (The log of RetryQueue is only stored in memory.)
+                        // Do not backup in case of no response.
+                        if (log.UploadState == (int)UploadStateValue.DONE_RETRY_WAIT)
+                        {
+                            // Failed records go to the retry queue in memory only. Periodic passes
+                            // never drain that queue; only UploadAllData does.
+                            RetryEventLogQueue.Enqueue(log);
+                        }
                     }
                 }
-
-                lastUpdateTime = DateTimeOffset.Now;
+                finally
+                {
+                    lastUpdateTime = DateTimeOffset.Now;
+                }
             }
         }
 
@@ -484,66 +488,71 @@ namespace BrivaVo.Library.D2C.Functions
             // Blocks periodic passes until this run finishes; see ExecutePeriodicProcess.
             lastUpdateTime = DateTimeOffset.MinValue;
 
-            // Failures from this run are collected apart from RetryEventLogQueue, so the retry
-            // loop below does not pick up the ones that just failed.
-            Queue<EventLogClass> retryQueue = new();
-            while (!ImmedeEventLogQueue.IsEmpty)
+            try
             {
-                if (!ImmedeEventLogQueue.TryDequeue(out var log)) { break; }
-
-                // reqest
-                await UploadEventLog(log);
-
-                // update
-                await UpdateEventLogToLocalResource(log);
-
-                // Backup data into RetryQueue.
-                // Decouple redundancy of processed logs.
-                // (The log of RetryQueue is only stored in memory.)
-                // Do not backup in case of no response.
-                if (log.UploadState == (int)UploadStateValue.DONE_RETRY_WAIT)
+                // Failures from this run are collected apart from RetryEventLogQueue, so the retry
+                // loop below does not pick up the ones that just failed.
+                Queue<EventLogClass> retryQueue = new();
+                while (!ImmedeEventLogQueue.IsEmpty)
                 {
-                    retryQueue.Enqueue(log);
-                }
-            }
-            // The flag is cleared before the loop, so one UploadAllData drains the retry queue
-            // only once even if records fail again.
-            if (retrySendRequest)
-            {
-                // EventLogClass data on the local storage is sent yet.
-                // Use retry queue to send EventLogClass data, once.
-
-                // [Requirement]
-                //  - Do not resend the log you have already sent.
-                //  - When you successfully reconnect IoT Hub, resend queues in retry-queue.
-
-                retrySendRequest = false;
-
-                while (!RetryEventLogQueue.IsEmpty)
-                {
-                    if (!RetryEventLogQueue.TryDequeue(out var log)) { break; }
+                    if (!ImmedeEventLogQueue.TryDequeue(out var log)) { break; }
 
                     // reqest
                     await UploadEventLog(log);
 
                     // update
                     await UpdateEventLogToLocalResource(log);
+
+                    // Backup data into RetryQueue.
+                    // Decouple redundancy of processed logs.
+                    // (The log of RetryQueue is only stored in memory.)
+                    // Do not backup in case of no response.
                     if (log.UploadState == (int)UploadStateValue.DONE_RETRY_WAIT)
                     {
                         retryQueue.Enqueue(log);
                     }
                 }
-            }
+                // The flag is cleared before the loop, so one UploadAllData drains the retry queue
+                // only once even if records fail again.
+                if (retrySendRequest)
+                {
+                    // EventLogClass data on the local storage is sent yet.
+                    // Use retry queue to send EventLogClass data, once.
 
-            // Everything that failed this run goes back to the retry queue for a later retry
-            // request.
-            while (0 != retryQueue.Count)
+                    // [Requirement]
+                    //  - Do not resend the log you have already sent.
+                    //  - When you successfully reconnect IoT Hub, resend queues in retry-queue.
+
+                    retrySendRequest = false;
+
+                    while (!RetryEventLogQueue.IsEmpty)
+                    {
+                        if (!RetryEventLogQueue.TryDequeue(out var log)) { break; }
+
+                        // reqest
+                        await UploadEventLog(log);
+
+                        // update
+                        await UpdateEventLogToLocalResource(log);
+                        if (log.UploadState == (int)UploadStateValue.DONE_RETRY_WAIT)
+                        {
+                            retryQueue.Enqueue(log);
+                        }
+                    }
+                }
+
+                // Everything that failed this run goes back to the retry queue for a later retry
+                // request.
+                while (0 != retryQueue.Count)
+                {
+                    // Return the logs that have been stored in retry-queue during sending to retryqueue.
+                    RetryEventLogQueue.Enqueue(retryQueue.Dequeue());
+                }
+            }
+            finally
             {
-                // Return the logs that have been stored in retry-queue during sending to retryqueue.
-                RetryEventLogQueue.Enqueue(retryQueue.Dequeue());
+                lastUpdateTime = DateTimeOffset.Now;
             }
-
-            lastUpdateTime = DateTimeOffset.Now;
         }
 
         /// <summary>

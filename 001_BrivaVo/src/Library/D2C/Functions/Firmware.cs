@@ -176,37 +176,42 @@ namespace BrivaVo.Library.D2C.Functions
                 // Set before the awaits so a re-entrant call sees the in-progress marker.
                 lastUpdateTime = DateTimeOffset.MinValue;
 
-                //emlFirmwareVersionを取得し、ファームウェアのバージョンをアップロード
-                var versionString = this.parameter.GetParameter($"{ParameterDeviceIDEnum.VER}")?.ToString();
-                if (versionString != null)
+                try
                 {
-                    var firmwareVersionString = this.FormatFirmwareVersion(versionString);
-                    if (firmwareVersionString != null)
+                    //emlFirmwareVersionを取得し、ファームウェアのバージョンをアップロード
+                    var versionString = this.parameter.GetParameter($"{ParameterDeviceIDEnum.VER}")?.ToString();
+                    if (versionString != null)
                     {
-                        var className = new FirmwareClass
+                        var firmwareVersionString = this.FormatFirmwareVersion(versionString);
+                        if (firmwareVersionString != null)
                         {
-                            Version = firmwareVersionString,
+                            var className = new FirmwareClass
+                            {
+                                Version = firmwareVersionString,
+                            };
+
+                            await this.UploadFirmwareVersion(className);
+                        }
+                    }
+
+                    //パネルのバージョンをアップロード
+                    var panelString = this.parameter.GetParameter($"{ParameterDeviceIDEnum.PANEL}")?.ToString();
+                    if (panelString != null && Version.TryParse(panelString, out Version panelVersion) && panelVersion != null)
+                    {
+                        var className = new PanelClass
+                        {
+                            Version = panelVersion,
                         };
 
-                        await this.UploadFirmwareVersion(className);
+                        await this.UploadPanelVersion(className);
                     }
                 }
-
-                //パネルのバージョンをアップロード
-                var panelString = this.parameter.GetParameter($"{ParameterDeviceIDEnum.PANEL}")?.ToString();
-                if (panelString != null && Version.TryParse(panelString, out Version panelVersion) && panelVersion != null)
+                finally
                 {
-                    var className = new PanelClass
-                    {
-                        Version = panelVersion,
-                    };
-
-                    await this.UploadPanelVersion(className);
+                    // Measured from when the uploads finish, so each daily run drifts later by the
+                    // upload time.
+                    lastUpdateTime = DateTimeOffset.Now;
                 }
-
-                // Measured from when the uploads finish, so each daily run drifts later by the
-                // upload time.
-                lastUpdateTime = DateTimeOffset.Now;
             }
         }
 

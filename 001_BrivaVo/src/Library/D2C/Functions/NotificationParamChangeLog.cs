@@ -392,37 +392,19 @@ namespace BrivaVo.Library.D2C.Functions
 
 			lastUpdateTime = DateTimeOffset.MinValue;
 
-			// immediキューの内容送信
-			while (!ImmedeParamChangeLogQueue.IsEmpty)
+			try
 			{
-				if (!ImmedeParamChangeLogQueue.TryDequeue(out var paramChangeLog))
+				// immediキューの内容送信
+				while (!ImmedeParamChangeLogQueue.IsEmpty)
 				{
-					break;
-				}
-
-				await UploadParamChangeLog(paramChangeLog);
-				// The local row is updated whether the send succeeded or failed, so a restart
-				// resumes from the stored state.
-				await UpdateParamChangeLogToLocalResource(paramChangeLog);
-
-				if (paramChangeLog.UploadState == 2)
-				{
-					retryQueue.Enqueue(paramChangeLog);
-				}
-			}
-
-			// retryキューの内容送信
-			if (retrySendRequest)
-			{
-				retrySendRequest = false;
-				while (!RetryParamChangeLogQueue.IsEmpty)
-				{
-					if (!RetryParamChangeLogQueue.TryDequeue(out var paramChangeLog))
+					if (!ImmedeParamChangeLogQueue.TryDequeue(out var paramChangeLog))
 					{
 						break;
 					}
 
 					await UploadParamChangeLog(paramChangeLog);
+					// The local row is updated whether the send succeeded or failed, so a restart
+					// resumes from the stored state.
 					await UpdateParamChangeLogToLocalResource(paramChangeLog);
 
 					if (paramChangeLog.UploadState == 2)
@@ -430,15 +412,38 @@ namespace BrivaVo.Library.D2C.Functions
 						retryQueue.Enqueue(paramChangeLog);
 					}
 				}
-			}
 
-			// 送信リトライキューに登録
-			foreach (var paramChangeLog in retryQueue)
+				// retryキューの内容送信
+				if (retrySendRequest)
+				{
+					retrySendRequest = false;
+					while (!RetryParamChangeLogQueue.IsEmpty)
+					{
+						if (!RetryParamChangeLogQueue.TryDequeue(out var paramChangeLog))
+						{
+							break;
+						}
+
+						await UploadParamChangeLog(paramChangeLog);
+						await UpdateParamChangeLogToLocalResource(paramChangeLog);
+
+						if (paramChangeLog.UploadState == 2)
+						{
+							retryQueue.Enqueue(paramChangeLog);
+						}
+					}
+				}
+
+				// 送信リトライキューに登録
+				foreach (var paramChangeLog in retryQueue)
+				{
+					RetryParamChangeLogQueue.Enqueue(paramChangeLog);
+				}
+			}
+			finally
 			{
-				RetryParamChangeLogQueue.Enqueue(paramChangeLog);
+				lastUpdateTime = DateTimeOffset.Now;
 			}
-
-			lastUpdateTime = DateTimeOffset.Now;
 		}
 		#endregion
 
@@ -588,23 +593,29 @@ namespace BrivaVo.Library.D2C.Functions
 			{
 				lastUpdateTime = DateTimeOffset.MinValue;
 
-				//immediキューの内容送信
-				while (!ImmedeParamChangeLogQueue.IsEmpty)
+				try
 				{
-					if (!ImmedeParamChangeLogQueue.TryDequeue(out var paramChangeLog))
+					//immediキューの内容送信
+					while (!ImmedeParamChangeLogQueue.IsEmpty)
 					{
-						break;
-					}
+						if (!ImmedeParamChangeLogQueue.TryDequeue(out var paramChangeLog))
+						{
+							break;
+						}
 
-					await UploadParamChangeLog(paramChangeLog);
-					await UpdateParamChangeLogToLocalResource(paramChangeLog);
+						await UploadParamChangeLog(paramChangeLog);
+						await UpdateParamChangeLogToLocalResource(paramChangeLog);
 
-					if (paramChangeLog.UploadState == 2)
-					{
-						RetryParamChangeLogQueue.Enqueue(paramChangeLog);
+						if (paramChangeLog.UploadState == 2)
+						{
+							RetryParamChangeLogQueue.Enqueue(paramChangeLog);
+						}
 					}
 				}
-				lastUpdateTime = DateTimeOffset.Now;
+				finally
+				{
+					lastUpdateTime = DateTimeOffset.Now;
+				}
 			}
 		}
 		#endregion

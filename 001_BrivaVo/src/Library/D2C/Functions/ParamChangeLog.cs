@@ -632,30 +632,11 @@ namespace BrivaVo.Library.D2C.Functions
             // queue at the same time; it is reset to Now only after every queue has been
             // processed.
             lastUpdateTime = DateTimeOffset.MinValue;
-            while (!ImmedeParamChangeLogQueue.IsEmpty)
+            try
             {
-                if (!ImmedeParamChangeLogQueue.TryDequeue(out ParamChangeLogClass log))
+                while (!ImmedeParamChangeLogQueue.IsEmpty)
                 {
-                    break;
-                }
-                await UploadParamChangeLog(log);
-                await UpdateParamChangeLogToLocalResource(log);
-                if (2 == log.UploadState)
-                {
-                    retryQueue.Enqueue(log);
-                }
-                log = null;
-            }
-
-            // Retry rows are resent only once per Initialize, since the flag is cleared before the
-            // loop. Later failures wait in RetryParamChangeLogQueue until the next Initialize sets
-            // the flag again.
-            if (retrySendRequest)
-            {
-                retrySendRequest = false;
-                while (!RetryParamChangeLogQueue.IsEmpty)
-                {
-                    if (!RetryParamChangeLogQueue.TryDequeue(out ParamChangeLogClass log))
+                    if (!ImmedeParamChangeLogQueue.TryDequeue(out ParamChangeLogClass log))
                     {
                         break;
                     }
@@ -667,15 +648,40 @@ namespace BrivaVo.Library.D2C.Functions
                     }
                     log = null;
                 }
-            }
 
-            // Failures from both the immediate and the retry pass end up here, so state 2 items
-            // always come back to the retry queue for a later retry pass.
-            foreach (var log in retryQueue)
-            {
-                RetryParamChangeLogQueue.Enqueue(log);
+                // Retry rows are resent only once per Initialize, since the flag is cleared before the
+                // loop. Later failures wait in RetryParamChangeLogQueue until the next Initialize sets
+                // the flag again.
+                if (retrySendRequest)
+                {
+                    retrySendRequest = false;
+                    while (!RetryParamChangeLogQueue.IsEmpty)
+                    {
+                        if (!RetryParamChangeLogQueue.TryDequeue(out ParamChangeLogClass log))
+                        {
+                            break;
+                        }
+                        await UploadParamChangeLog(log);
+                        await UpdateParamChangeLogToLocalResource(log);
+                        if (2 == log.UploadState)
+                        {
+                            retryQueue.Enqueue(log);
+                        }
+                        log = null;
+                    }
+                }
+
+                // Failures from both the immediate and the retry pass end up here, so state 2 items
+                // always come back to the retry queue for a later retry pass.
+                foreach (var log in retryQueue)
+                {
+                    RetryParamChangeLogQueue.Enqueue(log);
+                }
             }
-            lastUpdateTime = DateTimeOffset.Now;
+            finally
+            {
+                lastUpdateTime = DateTimeOffset.Now;
+            }
         }
         #endregion
 

@@ -348,116 +348,121 @@ namespace BrivaVo.Library.D2C.Functions
                 //送信済みにして、送信中を待つために。。。 lastUpdateTimeをMINにする。。。送信完了でlastUpdateTimeを更新する
                 this.lastUpdateTime = DateTimeOffset.MinValue;
 
-                // One timestamp is captured for the whole cycle. Every slot's closing record and
-                // the next record's start then share the same instant, so consecutive periods join
-                // without gaps or overlaps.
-                DateTimeOffset nowDateTime = DateTimeOffset.Now;//使用していないインクスロットも完了時間をそろえるため、終了判定直前の現在時刻一固定
+                try
+                {
+                    // One timestamp is captured for the whole cycle. Every slot's closing record and
+                    // the next record's start then share the same instant, so consecutive periods join
+                    // without gaps or overlaps.
+                    DateTimeOffset nowDateTime = DateTimeOffset.Now;//使用していないインクスロットも完了時間をそろえるため、終了判定直前の現在時刻一固定
 
-                //.現在のインク消費量を取得する
-                uint[] uiInkConsumptionArray = await this.GetConsumption();
+                    //.現在のインク消費量を取得する
+                    uint[] uiInkConsumptionArray = await this.GetConsumption();
 
-                //.未送信のレコードを取得する
-                ResourceList readCondition = new ResourceList();
-                readCondition.Data.Add(new ResourceList.Resource()
-                {
-                    Title = COLUMN_MACHINEID,
-                    DataType = "TEXT",
-                    Data = this.Machineid()
-                });
-                readCondition.Data.Add(new ResourceList.Resource()
-                {
-                    Title = UPLOAD_STATE,
-                    DataType = "INTEGER",
-                    Data = 0
-                });
-                var storedList = await this.localAccessor.ReadData(TABLE_NAME, readCondition);
-                var immedeUiList = storedList.Select((data) =>
-                {
-                    return ConvertResourceList2UIInkConsumptionClass(data);
-                }).ToList();
-                var initSlots = new List<int>();
-                foreach (var immedeUi in immedeUiList)
-                {
-                    // Only slots inside the configured range with a non-zero current reading are
-                    // closed. SlotNum is 1-based, so slot 1 reads element 0 of the consumption
-                    // array. A zero reading means the query for that slot failed, and such records
-                    // stay open for a later cycle.
-                    if (0 < immedeUi.SlotNum && this.slotNum >= immedeUi.SlotNum && 0 < uiInkConsumptionArray[immedeUi.SlotNum - 1])
+                    //.未送信のレコードを取得する
+                    ResourceList readCondition = new ResourceList();
+                    readCondition.Data.Add(new ResourceList.Resource()
                     {
-                        // initSlots is filled here but not read later in this method.
-                        initSlots.Add((int)immedeUi.SlotNum);
+                        Title = COLUMN_MACHINEID,
+                        DataType = "TEXT",
+                        Data = this.Machineid()
+                    });
+                    readCondition.Data.Add(new ResourceList.Resource()
+                    {
+                        Title = UPLOAD_STATE,
+                        DataType = "INTEGER",
+                        Data = 0
+                    });
+                    var storedList = await this.localAccessor.ReadData(TABLE_NAME, readCondition);
+                    var immedeUiList = storedList.Select((data) =>
+                    {
+                        return ConvertResourceList2UIInkConsumptionClass(data);
+                    }).ToList();
+                    var initSlots = new List<int>();
+                    foreach (var immedeUi in immedeUiList)
+                    {
+                        // Only slots inside the configured range with a non-zero current reading are
+                        // closed. SlotNum is 1-based, so slot 1 reads element 0 of the consumption
+                        // array. A zero reading means the query for that slot failed, and such records
+                        // stay open for a later cycle.
+                        if (0 < immedeUi.SlotNum && this.slotNum >= immedeUi.SlotNum && 0 < uiInkConsumptionArray[immedeUi.SlotNum - 1])
+                        {
+                            // initSlots is filled here but not read later in this method.
+                            initSlots.Add((int)immedeUi.SlotNum);
 
-                        // A period is closed only when the counter has not gone backwards. If the
-                        // current reading is below the stored end value, the record is left unsent
-                        // rather than producing a negative difference.
-                        if (immedeUi.EndConsumption <= uiInkConsumptionArray[immedeUi.SlotNum - 1])
+                            // A period is closed only when the counter has not gone backwards. If the
+                            // current reading is below the stored end value, the record is left unsent
+                            // rather than producing a negative difference.
+                            if (immedeUi.EndConsumption <= uiInkConsumptionArray[immedeUi.SlotNum - 1])
+                            {
+                                var uiInkConsInfo = new UIInkConsumptionClass()
+                                {
+                                    Machineid = this.Machineid(),
+                                    SlotNum = immedeUi.SlotNum,
+                                    StartConsumption = immedeUi.StartConsumption,
+                                    EndConsumption = uiInkConsumptionArray[immedeUi.SlotNum - 1],
+                                    StartDateTime = immedeUi.StartDateTime,
+                                    EndDateTime = nowDateTime,
+                                    UploadState = 0,
+                                };
+
+                                this.ImmedeUIInkConsumptionQueue.Enqueue(uiInkConsInfo);
+
+                                //テーブルを更新する
+                                _ = await this.UpdateUIInkConsumptionToLocalResource(uiInkConsInfo);
+                            }
+                        }
+                    }
+
+                    //.送信キューから3時間以上経過した情報をd2cサーバーに送信する
+                    while (!this.ImmedeUIInkConsumptionQueue.IsEmpty)
+                    {
+                        //.対象のキュー情報取得する
+                        if (this.ImmedeUIInkConsumptionQueue.TryDequeue(out UIInkConsumptionClass? uiCons))
+                        {
+                            //.終了時間を現在時刻で上書きする
+                            uiCons.EndDateTime = nowDateTime;
+
+                            //.情報を送信する
+                            _ = await this.UploadUIInkConsumption(uiCons);
+
+                            //.送信結果をローカルリソースに上書きする
+                            _ = await this.UpdateUIInkConsumptionToLocalResource(uiCons);
+                            // UploadState 2 marks a failed send. Such records go into the retry queue,
+                            // which UploadAllData only drains when retrySendRequest is set.
+                            if (uiCons.UploadState == 2)//再アップロードの必要あり
+                            {
+                                this.RetryUIInkConsumptionQueue.Enqueue(uiCons);
+                            }
+                            uiCons = null;
+                        }
+                    }
+
+                    // 現在の消費量を開始値とする次回分のレコードを作成する。
+                    for (int i = 0; i < uiInkConsumptionArray.Length; i++)
+                    {
+                        if (0 < uiInkConsumptionArray[i])
                         {
                             var uiInkConsInfo = new UIInkConsumptionClass()
                             {
                                 Machineid = this.Machineid(),
-                                SlotNum = immedeUi.SlotNum,
-                                StartConsumption = immedeUi.StartConsumption,
-                                EndConsumption = uiInkConsumptionArray[immedeUi.SlotNum - 1],
-                                StartDateTime = immedeUi.StartDateTime,
+                                SlotNum = (ushort)(i+1),
+                                StartConsumption = uiInkConsumptionArray[i],
+                                EndConsumption = uiInkConsumptionArray[i],
+                                StartDateTime = nowDateTime,
                                 EndDateTime = nowDateTime,
                                 UploadState = 0,
                             };
 
-                            this.ImmedeUIInkConsumptionQueue.Enqueue(uiInkConsInfo);
-
-                            //テーブルを更新する
-                            _ = await this.UpdateUIInkConsumptionToLocalResource(uiInkConsInfo);
+                            //.テーブルを更新する
+                            _ = await this.CreateUIInkConsumptionToLocalResource(uiInkConsInfo);
                         }
                     }
                 }
-
-                //.送信キューから3時間以上経過した情報をd2cサーバーに送信する
-                while (!this.ImmedeUIInkConsumptionQueue.IsEmpty)
+                finally
                 {
-                    //.対象のキュー情報取得する
-                    if (this.ImmedeUIInkConsumptionQueue.TryDequeue(out UIInkConsumptionClass? uiCons))
-                    {
-                        //.終了時間を現在時刻で上書きする
-                        uiCons.EndDateTime = nowDateTime;
-
-                        //.情報を送信する
-                        _ = await this.UploadUIInkConsumption(uiCons);
-
-                        //.送信結果をローカルリソースに上書きする
-                        _ = await this.UpdateUIInkConsumptionToLocalResource(uiCons);
-                        // UploadState 2 marks a failed send. Such records go into the retry queue,
-                        // which UploadAllData only drains when retrySendRequest is set.
-                        if (uiCons.UploadState == 2)//再アップロードの必要あり
-                        {
-                            this.RetryUIInkConsumptionQueue.Enqueue(uiCons);
-                        }
-                        uiCons = null;
-                    }
+                    //送信完了するまで、lastUpdateTimeはMINのままで終了して、次のサイクルで再チャレンジ
+                    this.lastUpdateTime = DateTimeOffset.Now;
                 }
-
-                // 現在の消費量を開始値とする次回分のレコードを作成する。
-                for (int i = 0; i < uiInkConsumptionArray.Length; i++)
-                {
-                    if (0 < uiInkConsumptionArray[i])
-                    {
-                        var uiInkConsInfo = new UIInkConsumptionClass()
-                        {
-                            Machineid = this.Machineid(),
-                            SlotNum = (ushort)(i+1),
-                            StartConsumption = uiInkConsumptionArray[i],
-                            EndConsumption = uiInkConsumptionArray[i],
-                            StartDateTime = nowDateTime,
-                            EndDateTime = nowDateTime,
-                            UploadState = 0,
-                        };
-
-                        //.テーブルを更新する
-                        _ = await this.CreateUIInkConsumptionToLocalResource(uiInkConsInfo);
-                    }
-                }
-
-                //送信完了するまで、lastUpdateTimeはMINのままで終了して、次のサイクルで再チャレンジ
-                this.lastUpdateTime = DateTimeOffset.Now;
             }
         }
 
@@ -921,43 +926,17 @@ namespace BrivaVo.Library.D2C.Functions
 
             this.lastUpdateTime = DateTimeOffset.MinValue;
 
-            // Records that fail during this pass are collected separately and added to the retry
-            // queue only afterwards. This keeps the loop from picking up a record it has just
-            // re-queued.
-            Queue<UIInkConsumptionClass> retryQueue = new Queue<UIInkConsumptionClass>();
-
-            while (!this.ImmedeUIInkConsumptionQueue.IsEmpty)
+            try
             {
-                //.対象のキュー情報取得する
-                if (!this.ImmedeUIInkConsumptionQueue.TryDequeue(out UIInkConsumptionClass? nextCons))
-                {
-                    break;
-                }
+                // Records that fail during this pass are collected separately and added to the retry
+                // queue only afterwards. This keeps the loop from picking up a record it has just
+                // re-queued.
+                Queue<UIInkConsumptionClass> retryQueue = new Queue<UIInkConsumptionClass>();
 
-                //.情報を送信する
-                _ = await this.UploadUIInkConsumption(nextCons);
-
-                //.送信結果をローカルリソースに上書きする
-                _ = await this.UpdateUIInkConsumptionToLocalResource(nextCons);
-
-                if (nextCons.UploadState == 2)//再アップロードの必要あり
-                {
-                    retryQueue.Enqueue(nextCons);
-                }
-                nextCons = null;
-            }
-
-            // The flag is cleared before the retry queue is drained, so later calls send only the
-            // immediate queue.
-            if (this.retrySendRequest == true)
-            {
-                this.retrySendRequest = false;
-
-                //.キューに保存されている再送信が必要なUIインク消費量を送信する。
-                while (!this.RetryUIInkConsumptionQueue.IsEmpty)
+                while (!this.ImmedeUIInkConsumptionQueue.IsEmpty)
                 {
                     //.対象のキュー情報取得する
-                    if (!this.RetryUIInkConsumptionQueue.TryDequeue(out UIInkConsumptionClass? nextCons))
+                    if (!this.ImmedeUIInkConsumptionQueue.TryDequeue(out UIInkConsumptionClass? nextCons))
                     {
                         break;
                     }
@@ -974,16 +953,47 @@ namespace BrivaVo.Library.D2C.Functions
                     }
                     nextCons = null;
                 }
-            }
 
-            while (retryQueue.Count != 0)
+                // The flag is cleared before the retry queue is drained, so later calls send only the
+                // immediate queue.
+                if (this.retrySendRequest == true)
+                {
+                    this.retrySendRequest = false;
+
+                    //.キューに保存されている再送信が必要なUIインク消費量を送信する。
+                    while (!this.RetryUIInkConsumptionQueue.IsEmpty)
+                    {
+                        //.対象のキュー情報取得する
+                        if (!this.RetryUIInkConsumptionQueue.TryDequeue(out UIInkConsumptionClass? nextCons))
+                        {
+                            break;
+                        }
+
+                        //.情報を送信する
+                        _ = await this.UploadUIInkConsumption(nextCons);
+
+                        //.送信結果をローカルリソースに上書きする
+                        _ = await this.UpdateUIInkConsumptionToLocalResource(nextCons);
+
+                        if (nextCons.UploadState == 2)//再アップロードの必要あり
+                        {
+                            retryQueue.Enqueue(nextCons);
+                        }
+                        nextCons = null;
+                    }
+                }
+
+                while (retryQueue.Count != 0)
+                {
+                    this.RetryUIInkConsumptionQueue.Enqueue(retryQueue.Dequeue());
+                }
+            }
+            finally
             {
-                this.RetryUIInkConsumptionQueue.Enqueue(retryQueue.Dequeue());
+                // lastUpdateTime is restored here. Until then, ExecutePeriodicProcess treats a send as
+                // being in progress and returns early.
+                this.lastUpdateTime = DateTimeOffset.Now;
             }
-
-            // lastUpdateTime is restored here. Until then, ExecutePeriodicProcess treats a send as
-            // being in progress and returns early.
-            this.lastUpdateTime = DateTimeOffset.Now;
         }
 
         #region 再アップロード用メソッド
