@@ -887,13 +887,13 @@ namespace BrivaVo.Library
         /// </summary>
         protected virtual void SyncCommand()
         {
+            // getted is reset before each thread starts, but not for each poll, so SyncWait
+            // returns after the first reply of this loop and later polls only update deviceidResult.
+            getted = false;
             //非同期動作
             SyncThread = Task.Run(async () => {
                 await Task.Delay(10);
 
-                // getted is reset when each thread starts, but not for each poll, so SyncWait
-                // returns after the first reply and later polls only update deviceidResult.
-                getted = false;
                 //終了状態もするまでループ
                 while (SyncEnable) {
                     // 前回の応答が届かなくても毎回コマンドを送信する
@@ -1111,16 +1111,11 @@ namespace BrivaVo.Library
                 //コマンドのコールバック結果リストに保管
                 string key = argument["key"]?.ToString() ?? string.Empty;
                 if (callback != null) {
-                    // ContainsKey, then TryAdd, then index access is not one atomic step, and the
-                    // List itself is not thread-safe. Callers for the same key are assumed not to
-                    // race.
-                    if(!RemoteCommandCallbackDictionary.ContainsKey(key)) {
-                        RemoteCommandCallbackDictionary.TryAdd(key, new List<Action<bool, JObject>>());
-                        RemoteCommandCallbackDictionary[key].Add(callback);
-                    }
-                    else {
-                        RemoteCommandCallbackDictionary[key].Add(callback);
-                    }
+                    // A new list is stored on every registration, so a list being answered is
+                    // never modified.
+                    RemoteCommandCallbackDictionary.AddOrUpdate(key,
+                        _ => new List<Action<bool, JObject>>() { callback },
+                        (_, list) => new List<Action<bool, JObject>>(list) { callback });
                 }
             }
             else {

@@ -466,8 +466,8 @@ namespace BrivaVo.Library
                 await Task.Delay(10);
                 while (this.SyncEnable)
                 {
-                    // While a request is still outstanding, each tick only adds another callback,
-                    // and all of them fire on the next reply.
+                    // A new command is sent on every tick, even if the last reply never arrived.
+                    this.GettingDeviceID = false;
                     this.GetDeviceID(new JObject(), (result, details) =>
                     {
                         this.deviceidResult = result;

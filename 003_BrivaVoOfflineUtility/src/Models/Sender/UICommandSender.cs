@@ -78,11 +78,11 @@ namespace BrivaVo.OfflineUtility.Models.Sender
 
                 // 5秒タイムアウト
                 bool isConnected = asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(5));
-                tcp.EndConnect(asyncResult);
                 if (!isConnected)
                 {
                     throw new Exception("Failed to connect.");
                 }
+                tcp.EndConnect(asyncResult);
 
                 // 出力ストリームの取得
                 ns = tcp.GetStream();
