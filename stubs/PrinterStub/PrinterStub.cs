@@ -11,10 +11,11 @@
 //    (0x40) in the type, the parameters set for (func, role) (none by default) and a 0
 //    terminator. Remote command frames as RemoteCommandSender.cs writes them (03 size(2) 00
 //    cmd(2) type args checksum) get an ack frame of the same cmd, ready, carrying for a status
-//    read (type 01, args 00 n) n bytes of the value set for cmd (zeros by default).
+//    read (type 01, args 00 n) n bytes of the value set for cmd (zeros by default); a cmd set
+//    as refused gets a nack frame instead.
 //  - UDP 60501: SendBroadcast sends a UI notify (command bytes + 4-byte index, little-endian)
 //    to 127.0.0.1, as the printer reports to the PC (UDPReceiver.cs).
-// It keeps no device state and never nacks or reports "not ready".
+// It keeps no device state and never reports "not ready".
 using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
@@ -61,6 +62,9 @@ public sealed class PrinterStub : IDisposable
 
     /// <summary>Value returned by a remote status read of cmd.</summary>
     public ConcurrentDictionary<ushort, byte[]> RemoteValues { get; } = new();
+
+    /// <summary>Remote commands whose frames are nacked.</summary>
+    public ConcurrentDictionary<ushort, bool> RemoteRefused { get; } = new();
 
     public void Start()
     {
@@ -236,7 +240,8 @@ public sealed class PrinterStub : IDisposable
             Array.Copy(value, argument, Math.Min(value.Length, argument.Length));
         }
         var size = argument.Length + 4;
-        byte[] frame = [0x03, (byte)(size >> 8), (byte)size, 0x00, rest[1], rest[2], 0x00, .. argument, 0x00];
+        byte ack = (byte)(RemoteRefused.ContainsKey(cmd) ? 0x01 : 0x00);
+        byte[] frame = [0x03, (byte)(size >> 8), (byte)size, ack, rest[1], rest[2], 0x00, .. argument, 0x00];
         byte sum = 0;
         foreach (var b in frame)
         {

@@ -85,6 +85,22 @@ public class D2CFunctionTests
     }
 
     [Fact]
+    public async Task ParamChangeLog_upload_that_throws_does_not_stop_later_uploads()
+    {
+        int uploads = 0;
+        var log = new ParamChangeLog(() => "M_1", _ => ++uploads == 1 ? throw new HttpRequestException() : Task.FromResult(new JObject { ["result"] = true }), new PrinterParameter(), new Log());
+        await log.Initialize(new Tables(), PrinterConnectSettingsEnum.IOT_USAGE_PERMITTED);
+        foreach (var name in new[] { "A", "B" })
+        {
+            await log.ExexuteParameterChangeProcess($"{ParameterCommonEnum.PRODUCT_NAME}", name, DateTimeOffset.Now);
+            // Periodic passes upload at most every 5 seconds.
+            await Task.Delay(5100);
+            await Record.ExceptionAsync(log.ExecutePeriodicProcess);
+        }
+        Assert.Equal(2, uploads);
+    }
+
+    [Fact]
     public async Task NotificationParamChangeLog_second_Initialize_uploads_stored_changes()
     {
         var tables = new Tables();

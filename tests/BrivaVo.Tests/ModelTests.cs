@@ -66,14 +66,15 @@ namespace BrivaVo.Tests
         public async Task DeviceIDRequestIsAnsweredByTheReplyAndSetsTheParameters()
         {
             var model = NewBN2();
-            var answered = new TaskCompletionSource<bool>();
+            var answered = new TaskCompletionSource<object?>();
             var request = JsonParser.FromObject<JObject>(new RequestJsonModel { Key = RequestJsonModel.REQUEST_KEYS.COMMAND, Value = new JObject { ["type"] = "DEVICE_ID" } })!;
-            Assert.True(model.Request(request, (ok, detail) => answered.TrySetResult(ok)));
+            // The callback already sees the parameters of the reply.
+            Assert.True(model.Request(request, (ok, detail) => answered.TrySetResult(ok ? model.Parameter.GetParameter("SN") : null)));
             var command = Assert.Single(sent);
             Assert.Equal(("snmp", "1.3.6.1.4.1.25816.3.2.1.1"), (command.protcol, ((JObject)command.data)["mib"]!.ToString()));
 
             model.ProcessSocketCommand(DeviceID("BN2-20", "123"));
-            Assert.True(await answered.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.Equal("123", await answered.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal(("BN2-20", "123"), (model.Parameter.GetParameter("MDL"), model.Parameter.GetParameter("SN")));
             Assert.Equal(PrinterConnectStatusEnum.Connected, model.ConnectionStatus);
         }

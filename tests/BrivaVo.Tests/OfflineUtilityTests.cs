@@ -99,6 +99,12 @@ public class OfflineUtilityTests
         Assert.Equal(SendResult.NO_ERROR, result);
         Assert.True((bool)reply["result"]!);
         Assert.Equal(new byte[] { 1, 2, 3, 4 }, reply["argument"]!.ToObject<byte[]>());
+
+        // A read that the printer refuses fails.
+        stub.RemoteRefused[0x0005] = true;
+        await new RemoteCommandSender(replies.Add, () => Local)
+            .Send(new SocketCommand { protcol = "remote", data = new JObject { ["cmd"] = 5, ["type"] = "GET" } });
+        Assert.False((bool)((JObject)replies.Last().data)["result"]!);
     }
 
     [Fact]
