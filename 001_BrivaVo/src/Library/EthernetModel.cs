@@ -1151,7 +1151,7 @@ namespace BrivaVo.Library
                 data = new JObject() {
                     {"isLittle",isLittleEndian},
                     {"type", "REQ" },
-                    {"cmd", 631 },
+                    {"cmd", Library.RemoteCommand.UPDATE_MODE },
                     {"argument", Array.Empty<byte>() }
                 }
             };
@@ -1182,7 +1182,7 @@ namespace BrivaVo.Library
                 data = new JObject() {
                     {"isLittle",isLittleEndian},
                     {"type", "REQ" },
-                    {"cmd", 633 },
+                    {"cmd", Library.RemoteCommand.RESTART },
                     {"argument", Array.Empty<byte>() }
                 }
             };
