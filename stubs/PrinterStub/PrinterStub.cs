@@ -1,5 +1,5 @@
 // PrinterStub: a stand-in for the network printer that the offline utility
-// (003_BrivaVoOfflineUtility) talks to, for runs and tests on this machine. It is written from
+// (BrivaVo.OfflineUtility) talks to, for runs and tests on this machine. It is written from
 // what 003's code sends and expects to read, references nothing of the product, and listens
 // on every IPv4 address of this machine (so the auto search's SNMP broadcast reaches it), on the
 // fixed ports the code uses:
