@@ -1,6 +1,6 @@
 // PrinterStub: a stand-in for the network printer that the offline utility
 // (BrivaVo.OfflineUtility) talks to, for runs and tests on this machine. It is written from
-// what 003's code sends and expects to read, references nothing of the product, and listens
+// what its code sends and expects to read, references nothing of the product, and listens
 // on every IPv4 address of this machine (so the auto search's SNMP broadcast reaches it), on the
 // fixed ports the code uses:
 //  - UDP 161: an SNMP v1 GET of the device-ID OID 1.3.6.1.4.1.25816.3.2.1.1 is answered with
