@@ -119,6 +119,9 @@ namespace BrivaVo.Tests
             Assert.Equal(PrinterDisplayStatusEnum.Unknown, model.DisplayStatus);
             model.ProcessSocketCommand(UI([0x00, 0x01, 0x00, 0x00, 0x07, 0x00, 0x01, 0x00, .. Dword(1), .. Dword(1), .. Dword(6)]));
             Assert.Equal(PrinterDisplayStatusEnum.Printing, model.DisplayStatus);
+            // The broadcast after it is in sequence too, and is applied at once.
+            model.ProcessSocketCommand(UI([0x00, 0x01, 0x00, 0x00, 0x04, 0x00, 0x01, 0x00, .. Dword(2), .. Dword(2), .. Dword(7)]));
+            Assert.Equal(PrinterDisplayStatusEnum.Ready, model.DisplayStatus);
             Assert.Contains("DisplayStatus", changes);
             Assert.Contains("ConnectionStatus", changes);
 

@@ -370,13 +370,14 @@ namespace BrivaVo.Library
                     {
                         if (this.SyncStatus == 1)
                         {
-                            // Only the next index in sequence is applied straight away. Any other
-                            // index means something was missed.
-                            if (broadcastIndex == LeatestBroadcastIndex + 1)
+                            // Only the next index in sequence is applied straight away, and again
+                            // when another command set's interpreter reports the same broadcast.
+                            // Any other index means something was missed.
+                            if (broadcastIndex == LeatestBroadcastIndex + 1 || broadcastIndex == SynchronizedBroadcastIndex)
                             {
                                 // The synchronized index is also stored as a parameter, so
                                 // Initialize can restore it on the next start.
-                                SynchronizedBroadcastIndex = broadcastIndex;
+                                SynchronizedBroadcastIndex = LeatestBroadcastIndex = broadcastIndex;
                                 this.Parameter.SetParameter(JsonParser.FromObject<JObject>(new ChangedParameterModel()
                                 {
                                     Key = SYNCHRONIZED_BROADCAST_INDEX_TITLE,
@@ -570,6 +571,7 @@ namespace BrivaVo.Library
                                 //起動時のローカルと相手側の同期インデックスが同じだった場合
                                 if (SynchronizedBroadcastIndex == InitialBroadcastIndex)
                                 {
+                                    LeatestBroadcastIndex = InitialBroadcastIndex;
                                     this.SyncStatus = 1;
                                 }
                                 else if(SynchronizedBroadcastIndex == -2)
