@@ -152,6 +152,28 @@ namespace BrivaVo.Tests
         }
 
         [Fact]
+        public async Task FullLoadIsNotAnsweredByAnAckThatArrivesWhileItsReadsAreSent()
+        {
+            BN2Model? model = null;
+            // The printer answers the last-index poll while the first read of the load is queued.
+            model = new BN2Model("BN2-20_123", command =>
+            {
+                if (sent.IsEmpty)
+                {
+                    Task.Run(() => model!.ProcessSocketCommand(UI([0x50, 0x01, 0x02, 0x09, .. Dword(5)]))).Wait(300);
+                }
+                return Enqueue(command);
+            }, new ClosedAccessor(), Notify, Invoke);
+            model.ProcessSocketCommand(DeviceID("BN2-20", "123"));
+            var answered = new TaskCompletionSource<bool>();
+            var request = JsonParser.FromObject<JObject>(new RequestJsonModel { Key = RequestJsonModel.REQUEST_KEYS.COMMAND, Value = new JObject { ["type"] = "UI_COMMAND", ["argument"] = "GET_ALL_PARAM" } })!;
+            Assert.True(model.Request(request, (ok, detail) => answered.TrySetResult(ok)));
+            await Task.Delay(500);
+            Assert.True(sent.Count > 20);
+            Assert.False(answered.Task.IsCompleted);
+        }
+
+        [Fact]
         public async Task EnabledD2CFunctionInvokesD2COnAParameterChange()
         {
             var model = NewBN2();

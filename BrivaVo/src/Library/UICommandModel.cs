@@ -486,20 +486,23 @@ namespace BrivaVo.Library
             {
                 operatingList.TryRemove(operation, out var _);
                 var removeExternalRequestList = new List<ExternalRequest>();
-                // One ack can finish several callers that waited on the same operation, for
-                // example two overlapping GET_ALL_PARAM requests.
-                foreach(var external in processingExternalRequestList)
+                lock (processingExternalRequestList)
                 {
-                    _ = external.requestOperationList.Remove(operation);
-                    if(external.requestOperationList.Count == 0)
+                    // One ack can finish several callers that waited on the same operation, for
+                    // example two overlapping GET_ALL_PARAM requests.
+                    foreach(var external in processingExternalRequestList)
                     {
-                        external.operationCallback?.Invoke(true, new JObject() { { "reason", (int)SocketResultEnum.SUCCESS } });
-                        removeExternalRequestList.Add(external);
+                        _ = external.requestOperationList.Remove(operation);
+                        if(external.requestOperationList.Count == 0)
+                        {
+                            external.operationCallback?.Invoke(true, new JObject() { { "reason", (int)SocketResultEnum.SUCCESS } });
+                            removeExternalRequestList.Add(external);
+                        }
                     }
-                }
-                foreach(var r in removeExternalRequestList)
-                {
-                    processingExternalRequestList.Remove(r);
+                    foreach(var r in removeExternalRequestList)
+                    {
+                        processingExternalRequestList.Remove(r);
+                    }
                 }
             }
 
@@ -673,15 +676,18 @@ namespace BrivaVo.Library
                 };
                 operatingList.TryRemove(operation, out var _);
                 var removeExternalRequestList = new List<ExternalRequest>();
-                foreach (var external in processingExternalRequestList)
+                lock (processingExternalRequestList)
                 {
-                    _ = external.requestOperationList.Remove(operation);
-                    external.operationCallback?.Invoke(false,resultValue);
-                    removeExternalRequestList.Add(external);
-                }
-                foreach (var r in removeExternalRequestList)
-                {
-                    _ = processingExternalRequestList.Remove(r);
+                    foreach (var external in processingExternalRequestList)
+                    {
+                        _ = external.requestOperationList.Remove(operation);
+                        external.operationCallback?.Invoke(false,resultValue);
+                        removeExternalRequestList.Add(external);
+                    }
+                    foreach (var r in removeExternalRequestList)
+                    {
+                        _ = processingExternalRequestList.Remove(r);
+                    }
                 }
             }
         }
@@ -1205,105 +1211,111 @@ namespace BrivaVo.Library
         /// </summary>
         protected virtual void GetAllParameter(Action<bool, JObject?>? callback)
         {
-            ExternalRequest? external = null;
-            if(callback != null)
+            lock (processingExternalRequestList)
             {
-                external = new ExternalRequest()
-                { 
-                    operationCallback = callback,
-                };
-                this.processingExternalRequestList.Add(external);
-            }
-
-            var requested = false;
-            foreach(var uiParam in GetAllUIParamList())
-            {
-                if (this.operatingList.ContainsKey(uiParam))
-                {
-                    external?.requestOperationList.Add(uiParam);
-                    requested = true;
-                }
-                else
-                {
-                    JObject body = new() { { "key", uiParam } };
-                    CommandObjectModel command = new()
-                    {
-                        Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
-                        Value = body
-                    };
-                    JObject commandstr = new(JsonParser.FromObject<JObject>(command) ?? new JObject());
-
-                    if (this.enqueue(GenerateSocketCommand(commandstr)))
-                    {
-                        external?.requestOperationList.Add(uiParam);
-                        // Each request time is pushed 50 ms per pending entry; with 3 pending it
-                        // is 150 ms later. This spreads the 30-second resends over time instead of
-                        // firing them together.
-                        this.operatingList.TryAdd(uiParam, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
-                        requested = true;
-                    }
-                }
-            }
-
-            // If nothing could be sent or joined, the caller is failed at once instead of waiting
-            // forever.
-            if(!requested && external != null)
-            {
-                this.processingExternalRequestList.Remove(external);
-
+                ExternalRequest? external = null;
                 if(callback != null)
                 {
-                    callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                    external = new ExternalRequest()
+                    { 
+                        operationCallback = callback,
+                    };
+                    this.processingExternalRequestList.Add(external);
+                }
+
+                var requested = false;
+                foreach(var uiParam in GetAllUIParamList())
+                {
+                    if (this.operatingList.ContainsKey(uiParam))
+                    {
+                        external?.requestOperationList.Add(uiParam);
+                        requested = true;
+                    }
+                    else
+                    {
+                        JObject body = new() { { "key", uiParam } };
+                        CommandObjectModel command = new()
+                        {
+                            Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
+                            Value = body
+                        };
+                        JObject commandstr = new(JsonParser.FromObject<JObject>(command) ?? new JObject());
+
+                        if (this.enqueue(GenerateSocketCommand(commandstr)))
+                        {
+                            external?.requestOperationList.Add(uiParam);
+                            // Each request time is pushed 50 ms per pending entry; with 3 pending it
+                            // is 150 ms later. This spreads the 30-second resends over time instead of
+                            // firing them together.
+                            this.operatingList.TryAdd(uiParam, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
+                            requested = true;
+                        }
+                    }
+                }
+
+                // If nothing could be sent or joined, the caller is failed at once instead of waiting
+                // forever.
+                if(!requested && external != null)
+                {
+                    this.processingExternalRequestList.Remove(external);
+
+                    if(callback != null)
+                    {
+                        callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                    }
                 }
             }
         }
 
         protected virtual void GetAllHistoryParameter(Action<bool, JObject?>? callback)
         {
-            ExternalRequest? external = null;
-            if (callback != null)
+            lock (processingExternalRequestList)
             {
-                external = new ExternalRequest()
-                {
-                    operationCallback = callback,
-                };
-                this.processingExternalRequestList.Add(external);
-            }
-
-            var requested = false;
-            foreach (var uiParam in GetAllUIHistoryParamList())
-            {
-                if (this.operatingList.ContainsKey(uiParam))
-                {
-                    external?.requestOperationList.Add(uiParam);
-                    requested = true;
-                }
-                else
-                {
-                    JObject body = new() { { "key", uiParam } };
-                    CommandObjectModel command = new()
-                    {
-                        Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
-                        Value = body
-                    };
-                    JObject commandstr = new(JsonParser.FromObject<JObject>(command) ?? new JObject());
-
-                    if (this.enqueue(GenerateSocketCommand(commandstr)))
-                    {
-                        external?.requestOperationList.Add(uiParam);
-                        this.operatingList.TryAdd(uiParam, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
-                        requested = true;
-                    }
-                }
-            }
-
-            if (!requested && external != null)
-            {
-                this.processingExternalRequestList.Remove(external);
-
+                ExternalRequest? external = null;
                 if (callback != null)
                 {
-                    callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                    external = new ExternalRequest()
+                    {
+                        operationCallback = callback,
+                    };
+                    this.processingExternalRequestList.Add(external);
+                }
+
+                var requested = false;
+                foreach (var uiParam in GetAllUIHistoryParamList())
+                {
+                    if (this.operatingList.ContainsKey(uiParam))
+                    {
+                        external?.requestOperationList.Add(uiParam);
+                        requested = true;
+                    }
+                    else
+                    {
+                        JObject body = new() { { "key", uiParam } };
+                        CommandObjectModel command = new()
+                        {
+                            Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
+                            Value = body
+                        };
+                        JObject commandstr = new(JsonParser.FromObject<JObject>(command) ?? new JObject());
+
+                        if (this.enqueue(GenerateSocketCommand(commandstr)))
+                        {
+                            external?.requestOperationList.Add(uiParam);
+                            this.operatingList.TryAdd(uiParam, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
+                            requested = true;
+                        }
+                    }
+                }
+
+                if (!requested && external != null)
+                {
+                    this.processingExternalRequestList.Remove(external);
+
+                    if (callback != null)
+                    {
+                        callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                    }
                 }
             }
         }
@@ -1326,38 +1338,41 @@ namespace BrivaVo.Library
         /// </summary>
         protected virtual void GetOperation(Action<bool, JObject?>? callback, string param)
         {
-            ExternalRequest? external = null;
-            if(callback != null)
+            lock (processingExternalRequestList)
             {
-                external = new ExternalRequest()
-                { 
-                    operationCallback = callback
-                };
-                this.processingExternalRequestList.Add(external);
-            }
-
-            var body = new JObject() { { "key", param } };
-            CommandObjectModel command = new()
-            {
-                Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
-                Value = body
-            };
-            var commandstr = new JObject(JsonParser.FromObject<JObject>(command) ?? new JObject());
-
-            if (this.enqueue(GenerateSocketCommand(commandstr)))
-            {
-                external?.requestOperationList.Add(param);
-                this.operatingList.TryAdd(param, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
-            }
-            else
-            {
-                if (external != null)
+                ExternalRequest? external = null;
+                if(callback != null)
                 {
-                    this.processingExternalRequestList.Remove(external);
+                    external = new ExternalRequest()
+                    { 
+                        operationCallback = callback
+                    };
+                    this.processingExternalRequestList.Add(external);
+                }
 
-                    if (callback != null)
+                var body = new JObject() { { "key", param } };
+                CommandObjectModel command = new()
+                {
+                    Key = CommandObjectModel.COMMAND_OPERATION_KEYS.UI_COMMAND,
+                    Value = body
+                };
+                var commandstr = new JObject(JsonParser.FromObject<JObject>(command) ?? new JObject());
+
+                if (this.enqueue(GenerateSocketCommand(commandstr)))
+                {
+                    external?.requestOperationList.Add(param);
+                    this.operatingList.TryAdd(param, new OperatingRequest(DateTimeOffset.Now.AddMilliseconds(50 * this.operatingList.Count), body));
+                }
+                else
+                {
+                    if (external != null)
                     {
-                        callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                        this.processingExternalRequestList.Remove(external);
+
+                        if (callback != null)
+                        {
+                            callback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                        }
                     }
                 }
             }
@@ -1393,15 +1408,18 @@ namespace BrivaVo.Library
                                 if (Regex.Match(key, "^SET").Success || Regex.Match(key, "^REQ").Success)
                                 {
                                     var removeExternalRequestList = new List<ExternalRequest>();
-                                    foreach (var external in processingExternalRequestList)
+                                    lock (processingExternalRequestList)
                                     {
-                                        _ = external.requestOperationList.Remove(operatingComponent.Key);
-                                        external.operationCallback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
-                                        removeExternalRequestList.Add(external);
-                                    }
-                                    foreach (var r in removeExternalRequestList)
-                                    {
-                                        processingExternalRequestList.Remove(r);
+                                        foreach (var external in processingExternalRequestList)
+                                        {
+                                            _ = external.requestOperationList.Remove(operatingComponent.Key);
+                                            external.operationCallback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                                            removeExternalRequestList.Add(external);
+                                        }
+                                        foreach (var r in removeExternalRequestList)
+                                        {
+                                            processingExternalRequestList.Remove(r);
+                                        }
                                     }
                                     continue;
                                 }
@@ -1424,15 +1442,18 @@ namespace BrivaVo.Library
                         else
                         {
                             var removeExternalRequestList = new List<ExternalRequest>();
-                            foreach(var external in processingExternalRequestList)
+                            lock (processingExternalRequestList)
                             {
-                                _ = external.requestOperationList.Remove(operatingComponent.Key);
-                                external.operationCallback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
-                                removeExternalRequestList.Add(external);
-                            }
-                            foreach(var r in removeExternalRequestList)
-                            {
-                                processingExternalRequestList.Remove(r);
+                                foreach(var external in processingExternalRequestList)
+                                {
+                                    _ = external.requestOperationList.Remove(operatingComponent.Key);
+                                    external.operationCallback?.Invoke(false, new JObject() { { "reason", (int)SocketResultEnum.FAILURE_PRINTER_STATUS_ERROR } });
+                                    removeExternalRequestList.Add(external);
+                                }
+                                foreach(var r in removeExternalRequestList)
+                                {
+                                    processingExternalRequestList.Remove(r);
+                                }
                             }
                         }
                     }
