@@ -146,11 +146,11 @@ public class OfflineUtilityTests
         Assert.Equal(4L, Convert.ToInt64(PrinterInstance.Printer!.Parameter.GetParameter("UI_STATE")));
     }
 
-    // mDNS reply: header, then PTR "_printer._tcp.local" -> "BN2" + pointer, and TXT and A
-    // records named by a pointer to that instance name.
+    // mDNS reply: header, then PTR "_printer._tcp.local" -> "BN2" + pointer, and TXT, A and
+    // SRV (port 9100) records named by a pointer to that instance name.
     static byte[] MdnsReply(byte flagsHigh)
     {
-        var packet = new List<byte> { 0, 0, flagsHigh, 0, 0, 0, 0, 1, 0, 0, 0, 2 };
+        var packet = new List<byte> { 0, 0, flagsHigh, 0, 0, 0, 0, 1, 0, 0, 0, 3 };
         void Record(byte[] name, byte type, byte[] data) =>
             packet.AddRange([.. name, 0, type, 0x80, 1, 0, 0, 0, 120, 0, (byte)data.Length, .. data]);
         static byte[] Label(string text) => [(byte)text.Length, .. Encoding.ASCII.GetBytes(text)];
@@ -158,6 +158,7 @@ public class OfflineUtilityTests
         byte[] instance = [0xC0, (byte)(packet.Count - 6)];
         Record(instance, 16, [.. Label("usb_MFG=BrivaVo"), .. Label("usb_MDL=BN2-20")]);
         Record(instance, 1, [127, 0, 0, 1]);
+        Record(instance, 33, [0, 0, 0, 0, 0x23, 0x8C, .. Label("BN2"), 0xC0, 21]);
         return packet.ToArray();
     }
 
@@ -171,7 +172,9 @@ public class OfflineUtilityTests
     [Fact]
     public void mDNS_reply_of_the_maker_gives_a_printer_record()
     {
-        var record = new RDGmDNSRecord(Assert.Single(ReadMdns(MdnsReply(0x84))));
+        var holder = Assert.Single(ReadMdns(MdnsReply(0x84)));
+        var record = new RDGmDNSRecord(holder);
+        Assert.Equal(9100, Assert.Single(holder.ItemList.OfType<DNSSRVRecordItem>()).port);
         Assert.True(record.enable);
         Assert.Equal("BN2-20", record.mdl);
         Assert.Equal("BN2._printer._tcp.local", record.domain_name);

@@ -369,10 +369,6 @@ namespace BrivaVo.OfflineUtility.Models.PrinterSearch
                 port = (ushort)(((packet[pos] & 0xFF ) << 8) | (packet[pos + 1] & 0xFF));
                 pos += 2;
 
-                priority = 0;
-                weight = 0;
-                port = 0;
-
                 target = GetDomainName(packet, ref pos);
 
                 this.enable = true;
@@ -844,6 +840,7 @@ namespace BrivaVo.OfflineUtility.Models.PrinterSearch
                         IPEndPoint local_endpoint = new IPEndPoint(addr, 0);
 
                         UdpClient sender = new UdpClient(AddressFamily.InterNetwork);
+                        bool is_joined = false;
                         try
                         {
                             sender.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, send_timeout);
@@ -852,6 +849,7 @@ namespace BrivaVo.OfflineUtility.Models.PrinterSearch
                             sender.Client.Bind(local_endpoint);
 
                             sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(MDNS_ADDRESS_Ipv4));
+                            is_joined = true;
                             sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastLoopback, true);
                             sender.Send(send_packet, mDNSlen, mDNS_endpoint);
                         }
@@ -859,7 +857,11 @@ namespace BrivaVo.OfflineUtility.Models.PrinterSearch
                         {
                             // セキュリティソフトなどでブロックされていると送信エラーになるので停止させる
                             send_packet[0] = 0xFF;
-                            sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.DropMembership, new MulticastOption(MDNS_ADDRESS_Ipv4));
+                            // Only a group that was joined can be left; leaving another throws.
+                            if (is_joined)
+                            {
+                                sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.DropMembership, new MulticastOption(MDNS_ADDRESS_Ipv4));
+                            }
                             sender.Close();
 
                             return ans;
